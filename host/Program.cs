@@ -1,0 +1,83 @@
+// The host: does the engine's part that the engine stand-in leaves to it. It registers the scenes
+// (Scenes.cs), starts at logo, and reads one command a line from the terminal or a piped file.
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		Host.Start(Environment.GetEnvironmentVariable("TANK_PREFS") ?? "player.prefs");
+		string line;
+		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null) Host.Execute(line);
+		return 0;
+	}
+}
+
+public static class Host
+{
+	public const string Help = "commands: wait SECONDS | send OBJECT METHOD [ARG] | click OBJECT | type OBJECT TEXT | " +
+		"axis NAME VALUE | key NAME | mouse BUTTON down|up | mousepos X Y | touch ID X Y began|moved|stationary|ended | " +
+		"platform desktop|android | show | quit";
+
+	public static void Start(string prefsPath, int seed = 1)
+	{
+		PlayerPrefs.Path = prefsPath;
+		UnityEngine.Random.InitState(seed);
+		Scenes.Register();
+		Engine.QuitRequested = false;
+		Engine.LoadScene("logo");
+	}
+
+	/// <summary>The named object, active ones first.</summary>
+	public static GameObject Find(string name) =>
+		Engine.AllObjects().OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault(g => g.name == name);
+
+	static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+	public static void Execute(string line)
+	{
+		string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || w[0].StartsWith("#")) return;
+		GameObject target = w.Length > 1 ? Find(w[1]) : null;
+		switch (w[0])
+		{
+			case "wait": Engine.Run(F(w[1])); break;
+			case "send" when target:
+				if (w.Length > 3) target.SendMessage(w[2], w[3], SendMessageOptions.RequireReceiver);
+				else target.SendMessage(w[2], SendMessageOptions.RequireReceiver);
+				break;
+			case "click" when target:
+				// A click reaches a widget only while the scene's UICamera is enabled and the widget is shown.
+				UICamera ui = UnityEngine.Object.FindObjectOfType<UICamera>();
+				if (ui && ui.enabled && target.activeInHierarchy) target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				else Console.WriteLine("[click] " + w[1] + " did not respond");
+				break;
+			case "type" when target: target.GetComponent<UILabel>().text = string.Join(' ', w.Skip(2)); break;
+			case "axis": Input.Axes[w[1]] = F(w[2]); break;
+			case "key": Input.KeysDown.Add(w[1]); break;
+			case "mouse": (w[2] == "down" ? Input.MouseDown : Input.MouseUp).Add(int.Parse(w[1])); break;
+			case "mousepos": Input.mousePosition = new Vector3(F(w[1]), F(w[2]), 0); break;
+			case "touch":
+				var touch = new Touch { fingerId = int.Parse(w[1]), position = new Vector2(F(w[2]), F(w[3])), phase = Enum.Parse<TouchPhase>(w[4], true) };
+				Input.touches = Input.touches.Where(t => t.fingerId != touch.fingerId).Append(touch).ToArray();
+				break;
+			case "platform": Application.platform = w[1] == "android" ? RuntimePlatform.Android : RuntimePlatform.WindowsPlayer; break;
+			case "show": Show(); break;
+			case "quit": Application.Quit(); break;
+			default: Console.WriteLine(target is null && w.Length > 1 && w[0] is "send" or "click" or "type" ? "[host] no object " + w[1] : Help); break;
+		}
+	}
+
+	/// <summary>Lists the scene's active labels with their text, then the other active objects.</summary>
+	public static void Show()
+	{
+		Console.WriteLine("[show] scene " + Engine.CurrentScene + " at " + Time.time.ToString("f1") + " s");
+		var active = Engine.AllObjects().Where(g => g.activeInHierarchy).ToList();
+		foreach (GameObject g in active.Where(g => g.GetComponent<UILabel>()))
+			Console.WriteLine("  " + g.name + ": " + g.GetComponent<UILabel>().text);
+		Console.WriteLine("  objects: " + string.Join(", ", active.Where(g => !g.GetComponent<UILabel>()).Select(g => g.name)));
+	}
+}

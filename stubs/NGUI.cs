@@ -1,0 +1,53 @@
+// Stand-in for the NGUI widgets the scripts use. Widgets keep their values; UIGrid, when enabled,
+// orders its children by name and then disables itself; a click (OnClick) reaches a button only
+// while the scene's UICamera is enabled, which the host checks.
+using System.Linq;
+using UnityEngine;
+
+public class UIWidget : MonoBehaviour
+{
+	public Color color = Color.white;
+}
+
+public class UILabel : UIWidget
+{
+	public string text = "";
+}
+
+public class UISprite : UIWidget
+{
+	public string spriteName = "";
+}
+
+public class UIProgressBar : UIWidget
+{
+	public float value;
+}
+
+public class UISlider : UIProgressBar { }
+
+public class UITweener : MonoBehaviour
+{
+	public float factor;
+	public bool playing;
+	public void ResetToBeginning() { factor = 0; }
+	public void PlayForward() { playing = true; }
+}
+
+public class UIGrid : MonoBehaviour
+{
+	public float cellHeight = 100;
+	public void Update()
+	{
+		var children = transform.Cast<Transform>().OrderBy(t => t.name, System.StringComparer.Ordinal).ToList();
+		for (int i = 0; i < children.Count; i++)
+		{
+			transform.children.Remove(children[i]);
+			transform.children.Add(children[i]);
+			children[i].localPosition = new Vector3(0, -i * cellHeight, 0);
+		}
+		enabled = false;
+	}
+}
+
+public class UICamera : MonoBehaviour { }
