@@ -20,7 +20,7 @@ public static class Host
 {
 	public const string Help = "commands: wait SECONDS | send OBJECT METHOD [ARG] | click OBJECT | type OBJECT TEXT | " +
 		"axis NAME VALUE | key NAME | mouse BUTTON down|up | mousepos X Y | touch ID X Y began|moved|stationary|ended | " +
-		"platform desktop|android | show | quit";
+		"platform desktop|android | show [FILTER] | quit";
 
 	public static void Start(string prefsPath, int seed = 1)
 	{
@@ -31,9 +31,9 @@ public static class Host
 		Engine.LoadScene("logo");
 	}
 
-	/// <summary>The named object, active ones first.</summary>
+	/// <summary>The named object, active ones first; "_" stands for a space in a name.</summary>
 	public static GameObject Find(string name) =>
-		Engine.AllObjects().OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault(g => g.name == name);
+		Engine.AllObjects().OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault(g => g.name == name || g.name.Replace(' ', '_') == name);
 
 	static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
@@ -65,19 +65,24 @@ public static class Host
 				Input.touches = Input.touches.Where(t => t.fingerId != touch.fingerId).Append(touch).ToArray();
 				break;
 			case "platform": Application.platform = w[1] == "android" ? RuntimePlatform.Android : RuntimePlatform.WindowsPlayer; break;
-			case "show": Show(); break;
+			case "show": Show(w.Length > 1 ? w[1] : ""); break;
 			case "quit": Application.Quit(); break;
 			default: Console.WriteLine(target is null && w.Length > 1 && w[0] is "send" or "click" or "type" ? "[host] no object " + w[1] : Help); break;
 		}
 	}
 
-	/// <summary>Lists the scene's active labels with their text, then the other active objects.</summary>
-	public static void Show()
+	/// <summary>
+	/// Lists the scene's active labels (and on-screen text) with their text, then the other active
+	/// objects; with a filter, only those whose name holds it.
+	/// </summary>
+	public static void Show(string filter)
 	{
 		Console.WriteLine("[show] scene " + Engine.CurrentScene + " at " + Time.time.ToString("f1") + " s");
-		var active = Engine.AllObjects().Where(g => g.activeInHierarchy).ToList();
+		var active = Engine.AllObjects().Where(g => g.activeInHierarchy && g.name.Contains(filter)).ToList();
 		foreach (GameObject g in active.Where(g => g.GetComponent<UILabel>()))
 			Console.WriteLine("  " + g.name + ": " + g.GetComponent<UILabel>().text);
+		foreach (GameObject g in active.Where(g => g.GetComponent<GUIText>()))
+			Console.WriteLine("  " + g.name + ": " + g.GetComponent<GUIText>().text);
 		Console.WriteLine("  objects: " + string.Join(", ", active.Where(g => !g.GetComponent<UILabel>()).Select(g => g.name)));
 	}
 }

@@ -196,8 +196,14 @@ namespace UnityEngine
 			return System.Convert.ChangeType(arg, t, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
-		static void LogException(object target, string name, Exception ex) =>
-			Console.Error.WriteLine($"Exception in {target.GetType().Name}.{name}: {ex?.GetType().Name}: {ex?.Message}\n{ex?.StackTrace}");
+		static readonly HashSet<string> logged = new HashSet<string>();
+		/// <summary>Each distinct exception is logged once, with the script line it came from.</summary>
+		static void LogException(object target, string name, Exception ex)
+		{
+			string at = ex?.StackTrace?.Split('\n').FirstOrDefault(l => l.Contains(".cs:line"))?.Trim() ?? "";
+			string text = $"Exception in {target.GetType().Name}.{name}: {ex?.GetType().Name}: {ex?.Message} {at}";
+			if (logged.Add(text)) Console.Error.WriteLine(text);
+		}
 
 		internal static void SendMessage(GameObject g, string name, object arg, bool hasArg, SendMessageOptions options)
 		{

@@ -73,13 +73,25 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			var c = (Component)Activator.CreateInstance(type, true);
+			if (c is MonoBehaviour) SerializedDefaults(c);
 			Attach(c);
 			if (activeInHierarchy && c is MonoBehaviour) Engine.Awaken(this);
 			return c;
 		}
+		/// <summary>As the engine's serializer leaves a script: public arrays empty, not null, and strings "".</summary>
+		static void SerializedDefaults(Component c)
+		{
+			foreach (var f in c.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
+				if (f.GetValue(c) == null && !f.IsNotSerialized)
+				{
+					if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (f.FieldType == typeof(string)) f.SetValue(c, "");
+				}
+		}
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 		public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
 		public T GetComponentInChildren<T>() => (T)(object)Descendants().SelectMany(g => g.components).FirstOrDefault(c => c is T && !c.destroyed);
 		internal IEnumerable<GameObject> Descendants()

@@ -172,7 +172,7 @@ namespace UnityEngine
 			var ray = new Ray(origin, direction);
 			bool found = false;
 			foreach (BoxCollider c in Engine.AllObjects().Where(g => g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0)
-				.SelectMany(g => g.components.OfType<BoxCollider>()).Where(c => c.enabled && !c.isTrigger).ToList())
+				.SelectMany(g => g.components.OfType<BoxCollider>()).Where(c => c.enabled).ToList())
 				if (c.Raycast(ray, maxDistance, out RaycastHit h) && (!found || h.distance < hit.distance)) { hit = h; found = true; }
 			return found;
 		}
