@@ -31,9 +31,19 @@ public static class Host
 		Engine.LoadScene("logo");
 	}
 
-	/// <summary>The named object, active ones first; "_" stands for a space in a name.</summary>
-	public static GameObject Find(string name) =>
-		Engine.AllObjects().OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault(g => g.name == name || g.name.Replace(' ', '_') == name);
+	/// <summary>
+	/// The named object, active ones first; "_" stands for a space in a name, and "a/b" is the
+	/// child b of the object a.
+	/// </summary>
+	public static GameObject Find(string path)
+	{
+		string[] names = path.Split('/');
+		GameObject g = Engine.AllObjects().OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault(g => Named(g, names[0]));
+		foreach (string name in names.Skip(1))
+			g = g?.transform.Cast<Transform>().Select(t => t.gameObject).FirstOrDefault(c => Named(c, name));
+		return g;
+	}
+	static bool Named(GameObject g, string name) => g.name == name || g.name.Replace(' ', '_') == name;
 
 	static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 

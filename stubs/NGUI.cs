@@ -39,7 +39,7 @@ public class UIGrid : MonoBehaviour
 	public float cellHeight = 100;
 	public void Update()
 	{
-		var children = transform.Cast<Transform>().OrderBy(t => t.name, System.StringComparer.Ordinal).ToList();
+		var children = transform.Cast<Transform>().OrderBy(t => t.name, System.StringComparer.InvariantCulture).ToList();
 		for (int i = 0; i < children.Count; i++)
 		{
 			transform.children.Remove(children[i]);

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 
@@ -10,6 +12,10 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
 	protected readonly string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+	/// <summary>What the engine reported: scene loads, sounds, opened addresses.</summary>
+	protected readonly List<string> reports = new List<string>();
+	/// <summary>The save a test starts from: the data file's default save until the test changes it.</summary>
+	protected readonly player_data_c save = Scenes.Data["player_data"]["player_data_hand"].ToObject<player_data_c>();
 
 	protected GameTest()
 	{
@@ -18,11 +24,24 @@ public abstract class GameTest : IDisposable
 		player_data.cur_stage = player_data.cur_mission = player_data.mission_type = 0;
 		player_data.account = player_data.account_name = null;
 		account_con.islogin = account_con.server_ready = account_con.issetdataowner = account_con.indecide = false;
+		Engine.Report = reports.Add;
 		Host.Start(prefs);
 		config_ui.config = config_ui.read_config();
 	}
 
+	/// <summary>A later start: the tutorial seen and the test's save stored, then up to the start screen.</summary>
+	protected void Menu()
+	{
+		PlayerPrefs.SetInt("help", 1);
+		PlayerPrefs.SetString("data", JsonConvert.SerializeObject(save));
+		Run("wait 7");
+		Assert.Equal("main", Engine.CurrentScene);
+	}
+
+	protected static void Run(params string[] commands) { foreach (string c in commands) Host.Execute(c); }
 	protected static T Get<T>(string name) => Host.Find(name).GetComponent<T>();
+	protected static string Label(string name) => Get<UILabel>(name).text;
+	protected static bool Shown(string name) => Host.Find(name).activeInHierarchy;
 
 	public void Dispose() { if (File.Exists(prefs)) File.Delete(prefs); }
 }
