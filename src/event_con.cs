@@ -42,15 +42,16 @@ public class event_con : MonoBehaviour {
 
 	/// <summary>
 	/// Refresh runs before the reward is sent, so the buttons reflect whatever save_get_rewards
-	/// stored.
+	/// stored. The reward is gold, credited by main_ui.
 	/// </summary>
 	public  virtual void event_get_reward(int id){
-		 save_get_rewards();
+		 save_get_rewards(id);
 		 event_refresh_reward();
-		 gameObject.SendMessage("ui_com_iap",event_collect[id].reward_amount,SendMessageOptions.DontRequireReceiver);
+		 gameObject.SendMessage("ui_add_gold",event_collect[id].reward_amount,SendMessageOptions.DontRequireReceiver);
 	}
 
-	public  virtual void save_get_rewards(){
+	public  virtual void save_get_rewards(int id){
+		PlayerPrefs.SetInt("event_reward"+id, 1);
 	}
 
 }

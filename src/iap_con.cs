@@ -20,6 +20,7 @@ public class iap_con : MonoBehaviour
     {
         isready = true;
         Prime31.GoogleIAB.init(product_key);
+        Prime31.GoogleIABManager.purchaseSucceededEvent += (purchase) => { if (this) iap_con_finish_iap(purchase.productId); };
         refresh_iab_button();
         main_ui = (GetComponent("main_ui") as main_ui);
         reward_con = (GetComponent("reward_con") as reward_con);
