@@ -62,6 +62,7 @@ public class meldano : MonoBehaviour
         meldano_url = "http://ads.example/adservice/ad.php";
         start_time = Time.time;
         showed = false;
+        StartCoroutine_Auto(mark_lunch());
         uicamera = UnityEngine.Object.FindObjectOfType<UICamera>();
         ad_tex = null;
         if ((Application.platform == RuntimePlatform.Android))

@@ -8,6 +8,15 @@ using Xunit;
 // The engine stand-in is one static world, so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+static class TestSettings
+{
+	/// <summary>The game's fixed server addresses reach the stand-in server through this proxy setting.</summary>
+	public const string Server = "http://127.0.0.1:18123";
+
+	[System.Runtime.CompilerServices.ModuleInitializer]
+	internal static void PointServersHere() => Environment.SetEnvironmentVariable("http_proxy", Server);
+}
+
 /// <summary>Starts the host on its own PlayerPrefs file, with the game's statics as at a first start.</summary>
 public abstract class GameTest : IDisposable
 {
@@ -24,6 +33,10 @@ public abstract class GameTest : IDisposable
 		player_data.cur_stage = player_data.cur_mission = player_data.mission_type = 0;
 		player_data.account = player_data.account_name = null;
 		account_con.islogin = account_con.server_ready = account_con.issetdataowner = account_con.indecide = false;
+		meldano.ad_info_cache = null;
+		meldano.showed_ad_id = null;
+		meldano.last_show_time = 0;
+		meldano.not_first_lunch = false;
 		Engine.Report = reports.Add;
 		Host.Start(prefs);
 		config_ui.config = config_ui.read_config();
@@ -43,5 +56,5 @@ public abstract class GameTest : IDisposable
 	protected static string Label(string name) => Get<UILabel>(name).text;
 	protected static bool Shown(string name) => Host.Find(name).activeInHierarchy;
 
-	public void Dispose() { if (File.Exists(prefs)) File.Delete(prefs); }
+	public virtual void Dispose() { if (File.Exists(prefs)) File.Delete(prefs); }
 }
