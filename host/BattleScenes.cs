@@ -40,6 +40,7 @@ public static partial class Scenes
 		tank_born born = Make<tank_born>("tank_born");
 		born.tank_all = Tanks();
 		born.player_born_pos = new Vector3(10000, 0, 10000);
+		born.transform.position = new Vector3(300, 0, 400);
 
 		game_manager gm = Make<game_manager>("game_manager");
 		gm.ishelp = help;
@@ -83,6 +84,9 @@ public static partial class Scenes
 		terrain.gameObject.AddComponent<Terrain>().terrainData.treeInstances =
 			Enumerable.Range(0, 20).Select(i => new TreeInstance { position = new Vector3(i / 20f, 0, (i * 7 % 20) / 20f), color = Color.white }).ToArray();
 		terrain.lightobj = sun.gameObject;
+		BoxCollider ground = terrain.gameObject.AddComponent<BoxCollider>();
+		ground.center = new Vector3(450, -0.5f, 500);
+		ground.size = new Vector3(1200, 1, 1200);
 
 		if (help) HelpSetUp(gm, cc, hud);
 		foreach (Component c in hud.GetComponents<Component>().Concat(new Component[] { gm, cc }).ToList()) Wire(c, c == cc ? hud : c.gameObject);
@@ -103,8 +107,7 @@ public static partial class Scenes
 		h.help_enemy = Tank(0, "help_enemy", true);
 		h.help_enemy.tag = "enemy";
 		h.help_enemy.GetComponent<ai_con>().enabled = false;
-		h.help_enemy.transform.position = start + new Vector3(30, 0, 110);
-		h.help_enemy.transform.eulerAngles = new Vector3(0, 90, 0);
+		h.help_enemy.transform.position = start + new Vector3(40, 0, 78);
 		h.player_ui = Widget<Transform>("player_ui", hud.transform).gameObject;
 		h.aim_button = Button("aim_button", hud.transform, cc.gameObject, "change_aim", 0);
 		h.fire_button = Button("fire_button", hud.transform, cc.gameObject, "fire", 0);

@@ -66,7 +66,7 @@ public static class Host
 				else Console.WriteLine("[click] " + w[1] + " did not respond");
 				break;
 			case "type" when target: target.GetComponent<UILabel>().text = string.Join(' ', w.Skip(2)); break;
-			case "axis": Input.Axes[w[1]] = F(w[2]); break;
+			case "axis": Input.Axes[w[1].Replace('_', ' ')] = F(w[2]); break;
 			case "key": Input.KeysDown.Add(w[1]); break;
 			case "mouse": (w[2] == "down" ? Input.MouseDown : Input.MouseUp).Add(int.Parse(w[1])); break;
 			case "mousepos": Input.mousePosition = new Vector3(F(w[1]), F(w[2]), 0); break;

@@ -136,6 +136,7 @@ public static partial class Scenes
 		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
 		{
 			object v = f.GetValue(c);
+			if (f.Name == "aimed_obj") continue;
 			if (v is UnityEngine.Object o ? o : v is Array a ? a.Length > 0 : v != null && !(v is string)) continue;
 			Type t = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
 			Func<string, object> make = null;
@@ -184,7 +185,7 @@ public static partial class Scenes
 	{
 		GameObject root = new GameObject(name);
 		root.SetActive(active);
-		root.AddComponent<Rigidbody>();
+		root.AddComponent<Rigidbody>().mass = 20000;
 		tank_con tc = root.AddComponent<tank_con>();
 		root.AddComponent<ai_con>();
 		Values(root.AddComponent<data_con>(), Data["tanks"][i]);
@@ -201,13 +202,13 @@ public static partial class Scenes
 		tc.gun.localPosition = new Vector3(0, -0.8f, 0.2f);
 		tc.gun.localEulerAngles = new Vector3(90, 0, 0);
 		Armour(tc.turret, "armor_t", new Vector3(0, 0, 0.5f), new Vector3(2, 2, 1));
-		Armour(root.transform, "armor_c", new Vector3(0, 0.8f, 0), new Vector3(2.8f, 1.1f, 4.8f));
+		Armour(root.transform, "armor_c", new Vector3(0, 0.95f, 0), new Vector3(2.8f, 1.4f, 4.8f));
 		tc.wheel_l = tc.wheel_r = new WheelCollider[0];
 		if (!hull) return root;
-		Armour(root.transform, "armor_f", new Vector3(0, 0.8f, 2.6f), new Vector3(3, 1.2f, 0.4f));
-		Armour(root.transform, "armor_a", new Vector3(0, 0.8f, -2.6f), new Vector3(3, 1.2f, 0.4f));
-		Armour(root.transform, "armor_r", new Vector3(1.6f, 0.8f, 0), new Vector3(0.4f, 1.2f, 4.8f));
-		Armour(root.transform, "armor_l", new Vector3(-1.6f, 0.8f, 0), new Vector3(0.4f, 1.2f, 4.8f));
+		Armour(root.transform, "armor_f", new Vector3(0, 0.95f, 2.6f), new Vector3(3, 1.5f, 0.4f));
+		Armour(root.transform, "armor_a", new Vector3(0, 0.95f, -2.6f), new Vector3(3, 1.5f, 0.4f));
+		Armour(root.transform, "armor_r", new Vector3(1.6f, 0.95f, 0), new Vector3(0.4f, 1.5f, 4.8f));
+		Armour(root.transform, "armor_l", new Vector3(-1.6f, 0.95f, 0), new Vector3(0.4f, 1.5f, 4.8f));
 		tc.wheel_l = Enumerable.Range(0, 3).Select(w => Wheel(root.transform, -1.5f, w)).ToArray();
 		tc.wheel_r = Enumerable.Range(0, 3).Select(w => Wheel(root.transform, 1.5f, w)).ToArray();
 		return root;

@@ -21,8 +21,6 @@ namespace UnityEngine
 		public static bool QuitRequested { get; set; }
 		/// <summary>Where the engine's own reports go: scene loads, sounds, opened addresses.</summary>
 		public static Action<string> Report = s => Console.WriteLine(s);
-		/// <summary>Called after each frame, before the frame's destroys; the physics stand-in hooks here.</summary>
-		public static Action PhysicsStep = () => { };
 
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -90,7 +88,7 @@ namespace UnityEngine
 				b.started = true;
 				if (Call(b, "Start", null, false) is IEnumerator e) StartCoroutine(b, e, "Start");
 			}
-			PhysicsStep();
+			Physics.Simulate(Time.deltaTime);
 			foreach (MonoBehaviour b in all) if (b.started && b.enabled && Live(b)) Call(b, "Update", null, false);
 			RunInvokes();
 			foreach (Coroutine c in coroutines.ToList()) if (!c.done && Live(c.owner) && Ready(c)) Advance(c);

@@ -93,6 +93,7 @@ namespace UnityEngine
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 		public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
+		public T[] GetComponentsInChildren<T>() => Descendants().SelectMany(g => g.components.OfType<T>()).ToArray();
 		public T GetComponentInChildren<T>() => (T)(object)Descendants().SelectMany(g => g.components).FirstOrDefault(c => c is T && !c.destroyed);
 		internal IEnumerable<GameObject> Descendants()
 		{

@@ -165,6 +165,58 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = ~4;
+		const float WheelRadius = 0.5f;
+		static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+		/// <summary>
+		/// One step for every active, non-kinematic body: its wheels' motor torque drives it along its
+		/// forward axis (wheels grip, so it does not slide sideways or tip), velocity and spin are
+		/// integrated with drag, and no gravity. A body whose colliders start to overlap another's
+		/// gets OnTriggerEnter (either a trigger) or OnCollisionEnter (and is put back where it was).
+		/// </summary>
+		internal static void Simulate(float dt)
+		{
+			if (dt <= 0) return;
+			List<BoxCollider> all = Engine.AllObjects().Where(g => g.activeInHierarchy)
+				.SelectMany(g => g.components.OfType<BoxCollider>()).Where(c => c.enabled).ToList();
+			foreach (Rigidbody body in Engine.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Rigidbody>()).Where(b => b && !b.isKinematic).ToList())
+			{
+				Transform t = body.transform;
+				WheelCollider[] wheels = t.gameObject.GetComponentsInChildren<WheelCollider>();
+				if (wheels.Length > 0)
+				{
+					float torque = wheels.Sum(w => w.motorTorque);
+					body.velocity += t.forward * (torque / WheelRadius / body.mass * dt);
+					body.velocity = t.forward * Vector3.Dot(body.velocity, t.forward);
+					body.angularVelocity = new Vector3(0, body.angularVelocity.y, 0);
+				}
+				body.velocity *= 1 / (1 + body.drag * dt);
+				body.angularVelocity *= 1 / (1 + body.angularDrag * dt);
+				Vector3 from = t.position;
+				Quaternion turnedFrom = t.rotation;
+				t.position += body.velocity * dt;
+				float spin = body.angularVelocity.magnitude * dt * 180 / Mathf.PI;
+				if (spin > 0) t.rotation = Quaternion.AngleAxis(spin, body.angularVelocity) * t.rotation;
+				foreach (BoxCollider mine in all.Where(c => c.attachedRigidbody == body))
+					foreach (BoxCollider other in all.Where(o => o.attachedRigidbody != body && Overlap(mine.bounds, o.bounds)))
+					{
+						if (!touching.Add((mine, other))) continue;
+						if (mine.isTrigger || other.isTrigger) Engine.SendMessage(t.gameObject, "OnTriggerEnter", other, true, SendMessageOptions.DontRequireReceiver);
+						else
+						{
+							t.position = from;
+							t.rotation = turnedFrom;
+							Engine.SendMessage(t.gameObject, "OnCollisionEnter", new Collision { collider = other }, true, SendMessageOptions.DontRequireReceiver);
+						}
+					}
+			}
+			touching.RemoveWhere(p => !Object.IsNull(p.Item1) && !Object.IsNull(p.Item2) && !Overlap(p.Item1.bounds, p.Item2.bounds) || Object.IsNull(p.Item1) || Object.IsNull(p.Item2));
+		}
+
+		static bool Overlap(Bounds a, Bounds b) =>
+			Math.Abs(a.center.x - b.center.x) * 2 < a.size.x + b.size.x &&
+			Math.Abs(a.center.y - b.center.y) * 2 < a.size.y + b.size.y &&
+			Math.Abs(a.center.z - b.center.z) * 2 < a.size.z + b.size.z;
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask)
 		{
