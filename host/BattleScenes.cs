@@ -17,7 +17,7 @@ public static partial class Scenes
 			boss.transform.position = new Vector3(450, 6, 560);
 			boss.turret = Enumerable.Range(0, 4).Select(i =>
 			{
-				GameObject t = Tank(16, "boss_turret_" + i, false);
+				GameObject t = Tank(16, "boss_turret_" + i, true, false);
 				t.tag = "enemy";
 				t.GetComponent<Rigidbody>().isKinematic = true;
 				t.transform.SetParent(boss.transform, false);

@@ -27,8 +27,7 @@ public static class Host
 		PlayerPrefs.Path = prefsPath;
 		UnityEngine.Random.InitState(seed);
 		Scenes.Register();
-		Engine.QuitRequested = false;
-		Engine.LoadScene("logo");
+		Engine.Start("logo");
 	}
 
 	/// <summary>
@@ -72,7 +71,8 @@ public static class Host
 			case "mousepos": Input.mousePosition = new Vector3(F(w[1]), F(w[2]), 0); break;
 			case "touch":
 				var touch = new Touch { fingerId = int.Parse(w[1]), position = new Vector2(F(w[2]), F(w[3])), phase = Enum.Parse<TouchPhase>(w[4], true) };
-				Input.touches = Input.touches.Where(t => t.fingerId != touch.fingerId).Append(touch).ToArray();
+				int finger = Array.FindIndex(Input.touches, t => t.fingerId == touch.fingerId);
+				Input.touches = finger < 0 ? Input.touches.Append(touch).ToArray() : Input.touches.Select((t, i) => i == finger ? touch : t).ToArray();
 				break;
 			case "platform": Application.platform = w[1] == "android" ? RuntimePlatform.Android : RuntimePlatform.WindowsPlayer; break;
 			case "show": Show(w.Length > 1 ? w[1] : ""); break;

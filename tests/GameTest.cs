@@ -26,7 +26,10 @@ public abstract class GameTest : IDisposable
 	/// <summary>The save a test starts from: the data file's default save until the test changes it.</summary>
 	protected readonly player_data_c save = Scenes.Data["player_data"]["player_data_hand"].ToObject<player_data_c>();
 
-	protected GameTest()
+	protected GameTest() => Restart();
+
+	/// <summary>A start of the game as after a reboot of the device: statics as new, the same PlayerPrefs.</summary>
+	protected void Restart()
 	{
 		player_data.hd = null;
 		player_data.not_first_lunch = false;
@@ -38,6 +41,7 @@ public abstract class GameTest : IDisposable
 		meldano.last_show_time = 0;
 		meldano.not_first_lunch = false;
 		Engine.Report = reports.Add;
+		Application.platform = RuntimePlatform.WindowsPlayer;
 		Host.Start(prefs);
 		config_ui.config = config_ui.read_config();
 	}

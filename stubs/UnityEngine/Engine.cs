@@ -42,6 +42,15 @@ namespace UnityEngine
 			foreach (GameObject g in objects.Where(g => g.transform.parent is null && g.activeInHierarchy).ToList()) Awaken(g);
 		}
 
+		/// <summary>A start of the program: time from zero, then the first scene.</summary>
+		public static void Start(string scene)
+		{
+			Time.time = Time.unscaledTime = 0;
+			Time.frameCount = 0;
+			QuitRequested = false;
+			LoadScene(scene);
+		}
+
 		/// <summary>Resets the engine and builds the named scene, as at a start or LoadLevel.</summary>
 		public static void LoadScene(string name)
 		{
