@@ -93,6 +93,7 @@ public static class Host
 			Console.WriteLine("  " + g.name + ": " + g.GetComponent<UILabel>().text);
 		foreach (GameObject g in active.Where(g => g.GetComponent<GUIText>()))
 			Console.WriteLine("  " + g.name + ": " + g.GetComponent<GUIText>().text);
-		Console.WriteLine("  objects: " + string.Join(", ", active.Where(g => !g.GetComponent<UILabel>()).Select(g => g.name)));
+		Console.WriteLine("  objects: " + string.Join(", ", active.Where(g => !g.GetComponent<UILabel>()).GroupBy(g => g.name)
+			.Select(n => n.Count() > 1 ? n.Key + " x" + n.Count() : n.Key)));
 	}
 }
