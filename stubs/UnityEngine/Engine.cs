@@ -79,8 +79,6 @@ namespace UnityEngine
 				}
 		}
 
-		internal static void Enabled(Behaviour b) { }
-
 		static bool Live(MonoBehaviour b) => !b.destroyed && b.gameObject.activeInHierarchy;
 
 		/// <summary>Runs one frame.</summary>

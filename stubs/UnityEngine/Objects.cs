@@ -130,11 +130,7 @@ namespace UnityEngine
 	public class Behaviour : Component
 	{
 		internal bool isEnabled = true;
-		public bool enabled
-		{
-			get => isEnabled;
-			set { if (isEnabled == value) return; isEnabled = value; if (value) Engine.Enabled(this); }
-		}
+		public bool enabled { get => isEnabled; set => isEnabled = value; }
 	}
 
 	public sealed class Coroutine
