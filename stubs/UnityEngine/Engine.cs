@@ -129,7 +129,6 @@ namespace UnityEngine
 		}
 
 		internal static void AddInvoke(MonoBehaviour b, string m, float time, float rate) => invokes.Add((b, m, Time.time + time, rate));
-		internal static void CancelInvokes(MonoBehaviour b) => invokes.RemoveAll(i => i.b == b);
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
 		{
@@ -140,7 +139,6 @@ namespace UnityEngine
 			Advance(c);
 			return c;
 		}
-		internal static void StopCoroutines(MonoBehaviour b) { foreach (Coroutine c in coroutines.Where(c => c.owner == b)) c.done = true; }
 
 		static bool Ready(Coroutine c) => c.waitingFor switch
 		{

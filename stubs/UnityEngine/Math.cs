@@ -111,13 +111,6 @@ namespace UnityEngine
 			else { float s = (float)Math.Sqrt(1 + m22 - m00 - m11) * 2; q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s); }
 			return q.Normalized();
 		}
-		public static Quaternion FromToRotation(Vector3 from, Vector3 to)
-		{
-			Vector3 axis = Vector3.Cross(from, to);
-			float angle = Vector3.Angle(from, to);
-			if (axis.magnitude < 1e-6f) axis = Math.Abs(from.x) < 0.9f ? Vector3.Cross(from, Vector3.right) : Vector3.Cross(from, Vector3.up);
-			return AngleAxis(angle, axis);
-		}
 		internal Quaternion Normalized()
 		{
 			float m = (float)Math.Sqrt(x * x + y * y + z * z + w * w);
@@ -182,8 +175,6 @@ namespace UnityEngine
 		public static float Max(float a, float b) => Math.Max(a, b);
 		public static float Pow(float a, float b) => (float)Math.Pow(a, b);
 		public static float Cos(float a) => (float)Math.Cos(a);
-		public static float Sin(float a) => (float)Math.Sin(a);
-		public static float Sqrt(float a) => (float)Math.Sqrt(a);
 		public static float Tan(float a) => (float)Math.Tan(a);
 	}
 

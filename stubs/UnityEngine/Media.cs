@@ -132,7 +132,6 @@ namespace UnityEngine
 	public static class JsonUtility
 	{
 		public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json);
-		public static string ToJson(object o) => JsonConvert.SerializeObject(o);
 	}
 
 	/// <summary>Sign-in succeeds as a local player; reports are printed.</summary>

@@ -108,7 +108,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName) => Engine.SendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver);
 
 		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.ActiveObjects().Where(g => g.tag == tag).ToArray();
-		public static GameObject Find(string name) => Engine.ActiveObjects().FirstOrDefault(g => g.name == name);
 	}
 
 	public class Component : Object
@@ -151,10 +150,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
 		public Coroutine StartCoroutine(string methodName) =>
 			Engine.StartCoroutine(this, (IEnumerator)Engine.Call(this, methodName, null, false), methodName);
-		public void StopAllCoroutines() => Engine.StopCoroutines(this);
-		public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1);
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
-		public void CancelInvoke() => Engine.CancelInvokes(this);
 	}
 
 	public class Transform : Component, IEnumerable
@@ -166,8 +162,6 @@ namespace UnityEngine
 		public Vector3 localScale = Vector3.one;
 
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-		public int childCount => children.Count;
-		public Transform GetChild(int i) => children[i];
 		public Transform root => parentTransform is null ? this : parentTransform.root;
 		public Transform parent { get => parentTransform; set => SetParent(value, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -230,6 +224,5 @@ namespace UnityEngine
 		}
 		public void LookAt(Vector3 target) => rotation = Quaternion.LookRotation(target - position, Vector3.up);
 		public void Translate(Vector3 v, Space space) => position += space == Space.World ? v : TransformDirection(v);
-		public void Translate(Vector3 v) => Translate(v, Space.Self);
 	}
 }
