@@ -57,6 +57,8 @@ public static partial class Scenes
 		marks.player_hp_org = HpBar("player_hp_org", hud.transform);
 		hud.AddComponent<dir_mark>();
 		hud.AddComponent<ingame_ui>();
+		GameObject aim = Button("aim_button", hud.transform, cam.gameObject, "change_aim", 0);
+		GameObject fire = Button("fire_button", hud.transform, cam.gameObject, "fire", 0);
 
 		effect_manager effects = Make<effect_manager>("effect_manager");
 		effects.tank_fire_effect = Effect("tank_fire_effect");
@@ -88,12 +90,12 @@ public static partial class Scenes
 		ground.center = new Vector3(450, -0.5f, 500);
 		ground.size = new Vector3(1200, 1, 1200);
 
-		if (help) HelpSetUp(gm, cc, hud);
+		if (help) HelpSetUp(gm, hud, aim, fire);
 		foreach (Component c in hud.GetComponents<Component>().Concat(new Component[] { gm, cc }).ToList()) Wire(c, c == cc ? hud : c.gameObject);
 	}
 
 	/// <summary>The tutorial: smoke marks along a drivable path ahead of the player and the enemy, side on.</summary>
-	static void HelpSetUp(game_manager gm, cam_con cc, GameObject hud)
+	static void HelpSetUp(game_manager gm, GameObject hud, GameObject aim, GameObject fire)
 	{
 		gm.none_battlefield = true;
 		help_con h = Make<help_con>("help_con");
@@ -109,8 +111,8 @@ public static partial class Scenes
 		h.help_enemy.GetComponent<ai_con>().enabled = false;
 		h.help_enemy.transform.position = start + new Vector3(40, 0, 78);
 		h.player_ui = Widget<Transform>("player_ui", hud.transform).gameObject;
-		h.aim_button = Button("aim_button", hud.transform, cc.gameObject, "change_aim", 0);
-		h.fire_button = Button("fire_button", hud.transform, cc.gameObject, "fire", 0);
+		h.aim_button = aim;
+		h.fire_button = fire;
 		Wire(h, hud);
 		foreach (GameObject info in h.help_info) info.SetActive(false);
 		h.next_info.SetActive(false);

@@ -44,6 +44,9 @@ public static class Host
 	}
 	static bool Named(GameObject g, string name) => g.name == name || g.name.Replace(' ', '_') == name;
 
+	// Handlers that credit what the store sells: the game calls them, a typed command may not.
+	static readonly string[] StoreOnly = { "iap_con_finish_iap", "ui_add_gold" };
+
 	static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
 	public static void Execute(string line)
@@ -54,6 +57,9 @@ public static class Host
 		switch (w[0])
 		{
 			case "wait": Engine.Run(F(w[1])); break;
+			case "send" when w.Length > 2 && StoreOnly.Contains(w[2]):
+				Console.WriteLine("[host] " + w[2] + " is refused: only a paid purchase in the store credits it");
+				break;
 			case "send" when target:
 				if (w.Length > 3) target.SendMessage(w[2], w[3], SendMessageOptions.RequireReceiver);
 				else target.SendMessage(w[2], SendMessageOptions.RequireReceiver);
@@ -82,18 +88,34 @@ public static class Host
 	}
 
 	/// <summary>
-	/// Lists the scene's active labels (and on-screen text) with their text, then the other active
-	/// objects; with a filter, only those whose name holds it.
+	/// Lists the scene's active objects that show something with what they show (a label's or
+	/// on-screen text, a bar's value, the camera's view, the sky's hour, the terrain trees' colour),
+	/// then the other active objects; with a filter, only those whose name holds it.
 	/// </summary>
 	public static void Show(string filter)
 	{
 		Console.WriteLine("[show] scene " + Engine.CurrentScene + " at " + Time.time.ToString("f1") + " s");
-		var active = Engine.AllObjects().Where(g => g.activeInHierarchy && g.name.Contains(filter)).ToList();
-		foreach (GameObject g in active.Where(g => g.GetComponent<UILabel>()))
-			Console.WriteLine("  " + g.name + ": " + g.GetComponent<UILabel>().text);
-		foreach (GameObject g in active.Where(g => g.GetComponent<GUIText>()))
-			Console.WriteLine("  " + g.name + ": " + g.GetComponent<GUIText>().text);
-		Console.WriteLine("  objects: " + string.Join(", ", active.Where(g => !g.GetComponent<UILabel>()).GroupBy(g => g.name)
+		var active = Engine.AllObjects().Where(g => g.activeInHierarchy && g.name.Contains(filter)).Select(g => (g, shown: Shown(g))).ToList();
+		foreach (var (g, shown) in active.Where(a => a.shown != null)) Console.WriteLine("  " + g.name + ": " + shown);
+		Console.WriteLine("  objects: " + string.Join(", ", active.Where(a => a.shown == null).GroupBy(a => a.g.name)
 			.Select(n => n.Count() > 1 ? n.Key + " x" + n.Count() : n.Key)));
+	}
+
+	static string Shown(GameObject g)
+	{
+		if (g.GetComponent<UILabel>() is UILabel label) return label.text;
+		if (g.GetComponent<GUIText>() is GUIText text) return text.text;
+		if (g.GetComponent<UIProgressBar>() is UIProgressBar bar) return bar.value.ToString("0.00", CultureInfo.InvariantCulture);
+		if (g.GetComponent<Camera>() is Camera cam && cam == Camera.main)
+			return FormattableString.Invariant($"position {cam.transform.position}, heading {cam.transform.eulerAngles.y:f1}, field of view {cam.fieldOfView:f1}");
+		if (g.GetComponent<TOD_Sky>() is TOD_Sky sky) return FormattableString.Invariant($"hour {sky.Cycle.Hour:f2}");
+		if (g.GetComponent<Terrain>() is Terrain terrain)
+		{
+			TreeInstance[] trees = terrain.terrainData.treeInstances;
+			float n = Math.Max(1, trees.Length);
+			var mean = new Color(trees.Sum(t => t.color.r) / n, trees.Sum(t => t.color.g) / n, trees.Sum(t => t.color.b) / n, trees.Sum(t => t.color.a) / n);
+			return trees.Length + " trees, mean colour " + mean;
+		}
+		return null;
 	}
 }

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -52,6 +53,18 @@ public static partial class Scenes
 		["button_one_9999"] = ("iap_con_do_iap", 13), ["button_one_19999"] = ("iap_con_do_iap", 14),
 		["button_time_799"] = ("iap_con_do_iap", 6), ["button_time_1899"] = ("iap_con_do_iap", 16),
 		["button_time_2999"] = ("iap_con_do_iap", 17) };
+
+	// The panels and the widgets built under them (by name; $1 names a row), so that a closed panel
+	// hides them.
+	static readonly (string panel, string widgets)[] Panels = {
+		("loading_bar", "^loading_label$"), ("new_data_bar", "^data_(local|server)_"),
+		("upgrade_bar", "^upgrade_\\w+_root$"), ("upgrade_$1_root", "^upgrade_(\\w+?)_(cur|next|coin)_"),
+		("stage_bar", "^stage_(com|button)_"), ("mission_bar", "^(stage_name_uilabel|mission_(lock|com|button)_)"),
+		("time_limited_bar", "^(bar_time_label|button_time_)") };
+
+	// The buttons that open a panel, as a component of the scene on the button does.
+	static readonly (string button, string panel)[] Opens = {
+		("mission_button", "stage_bar"), ("upgrade_button", "upgrade_bar"), ("time_limited_button", "time_limited_bar") };
 
 	// How many widgets an array field holds.
 	static readonly Dictionary<string, int> Counts = new Dictionary<string, int> {
@@ -99,6 +112,13 @@ public static partial class Scenes
 		}
 		ui.GetComponent<main_ui>().cam = cam.gameObject;
 		foreach (Component c in ui.GetComponents<Component>()) Wire(c, ui);
+		for (int i = 0; i < Counts["stage_com_uilabel"]; i++)
+			Button("stage_button_" + i, ui.transform, ui, "ui_select_stage", i).AddComponent<UIButtonActivate>().target = Host.Find("mission_bar");
+		for (int i = 0; i < Counts["mission_lock"]; i++) Button("mission_button_" + i, ui.transform, ui, "ui_select_mission", i);
+		foreach (var (button, panel) in Opens) Host.Find(button).AddComponent<UIButtonActivate>().target = Host.Find(panel);
+		foreach (var (panel, widgets) in Panels)
+			foreach (GameObject w in Engine.AllObjects().Where(g => g.transform.parent == ui.transform && Regex.IsMatch(g.name, widgets)))
+				w.transform.SetParent(Host.Find(Regex.Match(w.name, widgets).Result(panel)).transform, false);
 	}
 
 	/// <summary>A reward row template, hidden, with the collect button that sends func with the row's id.</summary>
@@ -160,6 +180,7 @@ public static partial class Scenes
 	static void Sounds(sound_con s)
 	{
 		var source = s.gameObject.AddComponent<AudioSource>();
+		source.playOnAwake = false;
 		source.clip = new AudioClip { name = "silence", length = 0 };
 		Wire(s, s.gameObject);
 	}
@@ -177,9 +198,10 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A tank: a root with Rigidbody, tank_con, ai_con, data_con (stats from the data file),
-	/// state_con, ani_con and AudioSource; a turret whose local z is up and -y forward, turned about
-	/// z; a gun under it whose forward is the barrel at local x 90 (level); box colliders for the
-	/// armour parts, tagged; three wheels a side. Without hull: only the turret, gun and core.
+	/// state_con, ani_con (its two track renderers set) and the engine's looping AudioSource; a
+	/// turret whose local z is up and -y forward, turned about z; a gun under it whose forward is
+	/// the barrel at local x 90 (level); box colliders for the armour parts, tagged; three wheels a
+	/// side. Without hull: only the turret, gun and core.
 	/// </summary>
 	static GameObject Tank(int i, string name, bool active, bool hull = true)
 	{
@@ -190,9 +212,12 @@ public static partial class Scenes
 		root.AddComponent<ai_con>();
 		Values(root.AddComponent<data_con>(), Data["tanks"][i]);
 		root.AddComponent<state_con>();
-		root.AddComponent<ani_con>();
-		root.AddComponent<AudioSource>().clip = new AudioClip { name = "engine" };
-		tc.can_control = true;
+		ani_con tracks = root.AddComponent<ani_con>();
+		AudioSource engine = root.AddComponent<AudioSource>();
+		engine.clip = new AudioClip { name = "engine" };
+		engine.loop = true;
+		engine.volume = 0;
+		tracks.can_control = tc.can_control = true;
 		tc.ray_layer = -1;
 		tc.paodan = shell;
 		tc.turret = Make<Transform>("turret", root.transform);
@@ -209,6 +234,8 @@ public static partial class Scenes
 		Armour(root.transform, "armor_a", new Vector3(0, 0.95f, -2.6f), new Vector3(3, 1.5f, 0.4f));
 		Armour(root.transform, "armor_r", new Vector3(1.6f, 0.95f, 0), new Vector3(0.4f, 1.5f, 4.8f));
 		Armour(root.transform, "armor_l", new Vector3(-1.6f, 0.95f, 0), new Vector3(0.4f, 1.5f, 4.8f));
+		tracks.track = Make<Renderer>("track_r", root.transform);
+		tracks.track_l = Make<Renderer>("track_l", root.transform);
 		tc.wheel_l = Enumerable.Range(0, 3).Select(w => Wheel(root.transform, -1.5f, w)).ToArray();
 		tc.wheel_r = Enumerable.Range(0, 3).Select(w => Wheel(root.transform, 1.5f, w)).ToArray();
 		return root;

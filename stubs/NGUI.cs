@@ -1,6 +1,7 @@
 // Stand-in for the NGUI widgets the scripts use. Widgets keep their values; UIGrid, when enabled,
-// orders its children by name and then disables itself; a click (OnClick) reaches a button only
-// while the scene's UICamera is enabled, which the host checks.
+// orders its children by name and then disables itself; UIButtonActivate, on a button, shows its
+// target when clicked; a click (OnClick) reaches a button only while the scene's UICamera is enabled,
+// which the host checks.
 using System.Linq;
 using UnityEngine;
 
@@ -48,6 +49,13 @@ public class UIGrid : MonoBehaviour
 		}
 		enabled = false;
 	}
+}
+
+public class UIButtonActivate : MonoBehaviour
+{
+	public GameObject target;
+	public bool state = true;
+	public void OnClick() { if (target) target.SetActive(state); }
 }
 
 public class UICamera : MonoBehaviour { }

@@ -105,10 +105,13 @@ public class BattleTests : GameTest
 		Run("axis Vertical 1", "wait 6");
 		Assert.True(Vector3.Distance(start, Player.transform.position) > 10);
 		Assert.True(Player.wheel_l[0].motorTorque > 0);
-		Assert.Contains("[sound] sound_move", reports);
+		Assert.Contains("[sound] sound_move at volume 1", reports);
+		// The tracks scroll and the engine is heard at the sound setting's volume.
+		Assert.True(Player.ani_con.lvdai_offset > 0);
+		Assert.Contains("[sound] engine at volume 1", reports);
 		Run("axis Vertical 0", "wait 1");
 		Assert.Equal(0, Player.wheel_l[0].motorTorque);
-		Assert.Contains("[sound] sound_idle", reports.Skip(reports.IndexOf("[sound] sound_move")));
+		Assert.Contains("[sound] sound_idle at volume 1", reports.Skip(reports.IndexOf("[sound] sound_move at volume 1")));
 
 		float yaw = Player.transform.eulerAngles.y;
 		Run("send Main_Camera cam_con_turn_left", "wait 1", "send Main_Camera cam_con_release_left");
@@ -125,7 +128,7 @@ public class BattleTests : GameTest
 		Run("mouse 0 down", "wait 0.1");
 		Assert.Contains("paodan(Clone)", Engine.AllObjects().Select(g => g.name));
 		Run("mouse 0 down", "wait 0.1");
-		Assert.Contains("[sound] sound_reloading", reports);
+		Assert.Contains("[sound] sound_reloading at volume 1", reports);
 		Run("wait 1.5");
 		Assert.Equal(1, player_data.hd.all_fire);
 	}
@@ -147,6 +150,8 @@ public class BattleTests : GameTest
 		Assert.Equal(Color.green, Get<UISprite>("stick_back").color);
 		Run("touch 1 200 150 ended", "touch 2 1100 360 ended", "wait 0.1");
 		Assert.Equal(Vector3.zero, Camera.move_dir);
+		Run("click fire_button", "wait 0.1");
+		Assert.Contains("paodan(Clone)", Engine.AllObjects().Select(g => g.name));
 		Application.platform = RuntimePlatform.WindowsPlayer;
 	}
 
@@ -229,6 +234,8 @@ public class BattleTests : GameTest
 		Assert.True(Vector3.Distance(ai.transform.position, Player.transform.position) < 200);
 		Run("wait 20");
 		Assert.True(Player.state_con.had_damage);
+		// The player's tank, whose AI is switched off, never runs it.
+		Assert.DoesNotContain("ai_con", errors.ToString());
 	}
 
 	[Fact]

@@ -23,6 +23,8 @@ public abstract class GameTest : IDisposable
 	protected readonly string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
 	/// <summary>What the engine reported: scene loads, sounds, opened addresses.</summary>
 	protected readonly List<string> reports = new List<string>();
+	/// <summary>What the engine logged of the scripts' exceptions.</summary>
+	protected readonly StringWriter errors = new StringWriter();
 	/// <summary>The save a test starts from: the data file's default save until the test changes it.</summary>
 	protected readonly player_data_c save = Scenes.Data["player_data"]["player_data_hand"].ToObject<player_data_c>();
 
@@ -41,6 +43,7 @@ public abstract class GameTest : IDisposable
 		meldano.last_show_time = 0;
 		meldano.not_first_lunch = false;
 		Engine.Report = reports.Add;
+		Console.SetError(errors);
 		Application.platform = RuntimePlatform.WindowsPlayer;
 		Host.Start(prefs);
 		config_ui.config = config_ui.read_config();

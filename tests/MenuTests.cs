@@ -100,7 +100,7 @@ public class MenuTests : GameTest
 		Assert.True(Shown("lock") == false && Shown("buy_button"));
 		Run("send UI ui_unlock_tank");
 		Assert.True(Shown("add_medal_bar"));
-		Assert.Contains("[sound] error_audio", reports);
+		Assert.Contains("[sound] error_audio at volume 1", reports);
 
 		for (int i = 0; i < 15; i++) Run("click next_button");
 		Assert.True(Shown("vip_lock"));
@@ -122,6 +122,8 @@ public class MenuTests : GameTest
 		save.upgrade_firerate[0] = 9;
 		save.coin = 3000;
 		Menu();
+		Assert.False(Shown("upgrade_armor_coin_uilabel"));
+		Run("click upgrade_button");
 		// Tank 0 costs 2000: armour level 1 is 2000 x 0.068 = 136.
 		Assert.Equal("136", Label("upgrade_armor_coin_uilabel"));
 		Run("send UI ui_upgrade_tank 0");
@@ -132,7 +134,7 @@ public class MenuTests : GameTest
 		// Fire rate level 10: 2000 x 0.073 x 10 = 1460.
 		Run("send UI ui_upgrade_tank 5");
 		Assert.Equal(1404, player_data.hd.coin);
-		Assert.False(Shown("upgrade_firerate_root"));
+		Assert.False(Shown("upgrade_firerate_root") || Shown("upgrade_firerate_coin_uilabel"));
 		Assert.Equal(2, player_data.hd.all_upgrade);
 		player_data.hd.coin = 10;
 		Run("send UI ui_upgrade_tank 1");
@@ -162,15 +164,16 @@ public class MenuTests : GameTest
 	{
 		save.mission = 17;
 		Menu();
-		Run("send UI ui_select_stage 1");
+		Assert.False(Shown("stage_button_1"));
+		Run("click mission_button", "click stage_button_1");
 		Assert.Equal("STAGE - 2", Label("stage_name_uilabel"));
 		Assert.True(Shown("mission_com_4"));
 		Assert.False(Shown("mission_com_5") || Shown("mission_lock_5"));
 		Assert.True(Shown("mission_lock_6"));
-		Run("send UI ui_select_mission 6");
-		Assert.Contains("[sound] error_audio", reports);
+		Run("click mission_button_6");
+		Assert.Contains("[sound] error_audio at volume 1", reports);
 		Assert.Equal("main", Engine.CurrentScene);
-		Run("send UI ui_select_mission 5", "wait 0.1");
+		Run("click mission_button_5", "wait 0.1");
 		Assert.Equal(1, player_data.mission_type);
 		Assert.Equal("loading", Engine.CurrentScene);
 		Run("wait 1");
@@ -264,9 +267,10 @@ public class MenuTests : GameTest
 	[Fact]
 	public void settings_are_read_before_any_reader_and_saved_when_asked_and_the_fps_shows()
 	{
-		PlayerPrefs.SetString("config", "{\"control_style\":1,\"invert_x\":-1,\"invert_y\":1,\"control_sensitivity\":3,\"sound\":0}");
+		PlayerPrefs.SetString("config", "{\"control_style\":1,\"invert_x\":-1,\"invert_y\":1,\"control_sensitivity\":3,\"sound\":0.3}");
 		Menu();
-		Assert.Equal((1, -1, 0f), (config_ui.config.control_style, config_ui.config.invert_x, config_ui.config.sound));
+		Assert.Equal((1, -1, 0.3f), (config_ui.config.control_style, config_ui.config.invert_x, config_ui.config.sound));
+		Assert.Contains("[sound] engine at volume 0.3", reports);
 		config_ui.config.sound = 1;
 		Get<config_ui>("UI").need_update = true;
 		Run("wait 0.1");

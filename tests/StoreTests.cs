@@ -14,6 +14,7 @@ public class StoreTests : GameTest
 		Menu();
 		Run("click button_one_999");
 		Assert.Contains("[billing] gold_pack_09: not paid", reports);
+		Run("send UI iap_con_finish_iap gold_pack_09", "send UI ui_add_gold 1700");
 		Assert.Equal((10, 0), (player_data.hd.gold, player_data.hd.total_charged));
 		Assert.False(Shown("button_one_2999"));
 
@@ -26,6 +27,8 @@ public class StoreTests : GameTest
 		Assert.Equal(1, player_data.hd.charge_reward_state[2]);
 		Assert.Contains("[billing] consumed gold_pack_11", reports);
 
+		Run("click time_limited_button");
+		Assert.True(Shown("button_time_799"));
 		Paid("gold_pack_06");
 		Assert.False(Shown("button_time_799"));
 		Assert.Equal(88, player_data.hd.total_charged);
@@ -64,6 +67,9 @@ public class StoreTests : GameTest
 	{
 		Menu();
 		Assert.True(Shown("time_limited_button"));
+		Run("click button_time_799");
+		Assert.DoesNotContain("[billing] gold_pack_06: not paid", reports);
+		Run("click time_limited_button");
 		Assert.Matches("^END IN (47:59:|48:0:0)", Label("bar_time_label"));
 
 		PlayerPrefs.SetInt("time_799", 1);

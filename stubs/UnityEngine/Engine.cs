@@ -1,8 +1,10 @@
 // Stand-in for the engine's player loop, with Time, Application, Screen, Input, PlayerPrefs and
-// Debug. Simulated time: each Step is one fixed frame. Per component: Awake, then Main (the load-time
-// code of converted scripts), then Start before its first Update (as a coroutine when it returns
-// IEnumerator), then Update, coroutines, invokes and LateUpdate. Exceptions in script calls are
-// logged to stderr and the loop goes on. A host registers the scenes that LoadLevel builds.
+// Debug. Simulated time: each Step is one fixed frame. Per component: Awake; then, once the behaviour
+// is enabled, Main (the load-time code of converted scripts) just before Start, before its first
+// Update (Start as a coroutine when it returns IEnumerator); then Update, coroutines, invokes and
+// LateUpdate. A sound that plays on awake starts when its object becomes active. Exceptions in
+// script calls are logged to stderr, once each a start, and the loop goes on. A host registers the
+// scenes that LoadLevel builds.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,6 +50,7 @@ namespace UnityEngine
 			Time.time = Time.unscaledTime = 0;
 			Time.frameCount = 0;
 			QuitRequested = false;
+			logged.Clear();
 			LoadScene(scene);
 		}
 
@@ -70,13 +73,15 @@ namespace UnityEngine
 		{
 			if (building > 0) return;
 			foreach (GameObject g in root.Descendants().Where(g => g.activeInHierarchy).ToList())
+			{
+				foreach (AudioSource s in g.components.OfType<AudioSource>().Where(s => s.playOnAwake && !s.playing)) s.Play();
 				foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToList())
 				{
 					if (b.awoken || b.destroyed) continue;
 					b.awoken = true;
 					Call(b, "Awake", null, false);
-					Call(b, "Main", null, false);
 				}
+			}
 		}
 
 		static bool Live(MonoBehaviour b) => !b.destroyed && b.gameObject.activeInHierarchy;
@@ -93,6 +98,7 @@ namespace UnityEngine
 			{
 				if (!b.awoken || b.started || !b.enabled || !Live(b)) continue;
 				b.started = true;
+				Call(b, "Main", null, false);
 				if (Call(b, "Start", null, false) is IEnumerator e) StartCoroutine(b, e, "Start");
 			}
 			Physics.Simulate(Time.deltaTime);
@@ -200,7 +206,7 @@ namespace UnityEngine
 		}
 
 		static readonly HashSet<string> logged = new HashSet<string>();
-		/// <summary>Each distinct exception is logged once, with the script line it came from.</summary>
+		/// <summary>Each distinct exception is logged once a start, with the script line it came from.</summary>
 		static void LogException(object target, string name, Exception ex)
 		{
 			string at = ex?.StackTrace?.Split('\n').FirstOrDefault(l => l.Contains(".cs:line"))?.Trim() ?? "";

@@ -1,5 +1,5 @@
-// Stand-in for the engine's sound (a device: playing prints the clip's name), rendering (a renderer:
-// values only), terrain, WWW (real HTTP through System.Net.Http, which honours http_proxy),
+// Stand-in for the engine's sound (a device: a sound heard prints the clip's name and volume),
+// rendering (a renderer: values only), terrain, WWW (real HTTP through System.Net.Http, which honours http_proxy),
 // JsonUtility (handed on to Newtonsoft.Json) and Social (sign-in, leaderboards and achievements:
 // a plain local stand-in). Written from the scripts' calls and the engine's documented behaviour.
 using System;
@@ -16,12 +16,29 @@ namespace UnityEngine
 		public float length = 1;
 	}
 
+	/// <summary>
+	/// A sound is reported, with its volume, when it starts to be heard: played at a volume above 0
+	/// (on Play, or when its object becomes active if it plays on awake), or, for a looping sound
+	/// that plays, when its volume rises from 0.
+	/// </summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1, pitch = 1, minDistance = 1, spatialBlend;
-		public void Play() { if (clip) Engine.Report("[sound] " + clip.name); }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { if (clip) Engine.Report("[sound] " + clip.name); }
+		public bool loop, playOnAwake = true;
+		public float pitch = 1, minDistance = 1, spatialBlend;
+		float level = 1;
+		[NonSerialized] internal bool playing;
+		public float volume
+		{
+			get => level;
+			set { if (loop && playing && level <= 0) Heard(clip, value); level = value; }
+		}
+		public void Play() { playing = true; Heard(clip, level); }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) => Heard(clip, volume);
+		static void Heard(AudioClip clip, float volume)
+		{
+			if (clip && volume > 0) Engine.Report($"[sound] {clip.name} at volume {volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)}");
+		}
 	}
 
 	public class Texture : Object
