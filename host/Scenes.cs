@@ -62,9 +62,10 @@ public static partial class Scenes
 		("stage_bar", "^stage_(com|button)_"), ("mission_bar", "^(stage_name_uilabel|mission_(lock|com|button)_)"),
 		("time_limited_bar", "^(bar_time_label|button_time_)") };
 
-	// The buttons that open a panel, as a component of the scene on the button does.
-	static readonly (string button, string panel)[] Opens = {
-		("mission_button", "stage_bar"), ("upgrade_button", "upgrade_bar"), ("time_limited_button", "time_limited_bar") };
+	// The buttons (by name) that open a panel, as a component of the scene on the button does.
+	static readonly (string buttons, string panel)[] Opens = {
+		("^mission_button$", "stage_bar"), ("^stage_button_", "mission_bar"), ("^upgrade_button$", "upgrade_bar"),
+		("^time_limited_button$", "time_limited_bar") };
 
 	// How many widgets an array field holds.
 	static readonly Dictionary<string, int> Counts = new Dictionary<string, int> {
@@ -112,10 +113,11 @@ public static partial class Scenes
 		}
 		ui.GetComponent<main_ui>().cam = cam.gameObject;
 		foreach (Component c in ui.GetComponents<Component>()) Wire(c, ui);
-		for (int i = 0; i < Counts["stage_com_uilabel"]; i++)
-			Button("stage_button_" + i, ui.transform, ui, "ui_select_stage", i).AddComponent<UIButtonActivate>().target = Host.Find("mission_bar");
+		for (int i = 0; i < Counts["stage_com_uilabel"]; i++) Button("stage_button_" + i, ui.transform, ui, "ui_select_stage", i);
 		for (int i = 0; i < Counts["mission_lock"]; i++) Button("mission_button_" + i, ui.transform, ui, "ui_select_mission", i);
-		foreach (var (button, panel) in Opens) Host.Find(button).AddComponent<UIButtonActivate>().target = Host.Find(panel);
+		foreach (var (buttons, panel) in Opens)
+			foreach (GameObject b in Engine.AllObjects().Where(g => Regex.IsMatch(g.name, buttons)))
+				b.AddComponent<UIButtonActivate>().target = Host.Find(panel);
 		foreach (var (panel, widgets) in Panels)
 			foreach (GameObject w in Engine.AllObjects().Where(g => g.transform.parent == ui.transform && Regex.IsMatch(g.name, widgets)))
 				w.transform.SetParent(Host.Find(Regex.Match(w.name, widgets).Result(panel)).transform, false);

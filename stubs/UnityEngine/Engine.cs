@@ -3,7 +3,7 @@
 // is enabled, Main (the load-time code of converted scripts) just before Start, before its first
 // Update (Start as a coroutine when it returns IEnumerator); then Update, coroutines, invokes and
 // LateUpdate. A sound that plays on awake starts when its object becomes active. Exceptions in
-// script calls are logged to stderr, once each a start, and the loop goes on. A host registers the
+// script calls are logged to stderr, once per start, and the loop goes on. A host registers the
 // scenes that LoadLevel builds.
 using System;
 using System.Collections;
@@ -206,7 +206,7 @@ namespace UnityEngine
 		}
 
 		static readonly HashSet<string> logged = new HashSet<string>();
-		/// <summary>Each distinct exception is logged once a start, with the script line it came from.</summary>
+		/// <summary>Each distinct exception is logged once per start, with the script line it came from.</summary>
 		static void LogException(object target, string name, Exception ex)
 		{
 			string at = ex?.StackTrace?.Split('\n').FirstOrDefault(l => l.Contains(".cs:line"))?.Trim() ?? "";

@@ -1,7 +1,7 @@
 // Stand-in for the engine's sound (a device: a sound heard prints the clip's name and volume),
-// rendering (a renderer: values only), terrain, WWW (real HTTP through System.Net.Http, which honours http_proxy),
-// JsonUtility (handed on to Newtonsoft.Json) and Social (sign-in, leaderboards and achievements:
-// a plain local stand-in). Written from the scripts' calls and the engine's documented behaviour.
+// rendering (a renderer: values only), terrain, WWW (real HTTP through System.Net.Http, which
+// honours http_proxy), JsonUtility (handed on to Newtonsoft.Json) and Social (sign-in, leaderboards
+// and achievements: a plain local stand-in). Written from the scripts' calls and the engine's documented behaviour.
 using System;
 using System.Collections.Generic;
 using System.Linq;
