@@ -66,7 +66,7 @@ public static partial class Scenes
 		effects.hit_ground_effect = Effect("hit_ground_effect");
 		effects.tank_bomb_effect = Effect("tank_bomb_effect");
 		effects.dead_smoke = Effect("dead_smoke");
-		effects.hit_smoke = Effect("hit_smoke");
+		effects.hit_smoke = Effect("hit_smoke", false);
 		Wire(effects, effects.gameObject);
 
 		Make<TOD_Sky>("TOD_Sky");
@@ -126,10 +126,11 @@ public static partial class Scenes
 		return bar.gameObject;
 	}
 
-	static GameObject Effect(string name)
+	/// <summary>An effect prefab, inactive; one that sounds plays a clip named after itself.</summary>
+	static GameObject Effect(string name, bool sounds = true)
 	{
 		GameObject e = new GameObject(name);
-		e.AddComponent<AudioSource>().clip = new AudioClip { name = name };
+		if (sounds) e.AddComponent<AudioSource>().clip = new AudioClip { name = name };
 		e.AddComponent<particle_con>();
 		e.SetActive(false);
 		return e;

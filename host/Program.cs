@@ -9,7 +9,7 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
-		Host.Start(Environment.GetEnvironmentVariable("TANK_PREFS") ?? "player.prefs");
+		Host.Start(Environment.GetEnvironmentVariable("TANK_PREFS") ?? "player.prefs", Environment.TickCount);
 		string line;
 		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null) Host.Execute(line);
 		return 0;
@@ -57,8 +57,8 @@ public static class Host
 		switch (w[0])
 		{
 			case "wait": Engine.Run(F(w[1])); break;
-			case "send" when w.Length > 2 && StoreOnly.Contains(w[2]):
-				Console.WriteLine("[host] " + w[2] + " is refused: only a paid purchase in the store credits it");
+			case "send" when w.Skip(2).Intersect(StoreOnly).FirstOrDefault() is string paid:
+				Console.WriteLine("[host] " + paid + " is refused: only a paid purchase in the store credits it");
 				break;
 			case "send" when target:
 				if (w.Length > 3) target.SendMessage(w[2], w[3], SendMessageOptions.RequireReceiver);

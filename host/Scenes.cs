@@ -60,7 +60,9 @@ public static partial class Scenes
 		("loading_bar", "^loading_label$"), ("new_data_bar", "^data_(local|server)_"),
 		("upgrade_bar", "^upgrade_\\w+_root$"), ("upgrade_$1_root", "^upgrade_(\\w+?)_(cur|next|coin)_"),
 		("stage_bar", "^stage_(com|button)_"), ("mission_bar", "^(stage_name_uilabel|mission_(lock|com|button)_)"),
-		("time_limited_bar", "^(bar_time_label|button_time_)") };
+		("time_limited_bar", "^(bar_time_label|button_time_\\d+)$"),
+		("survivor_bar", "^(survivor_(start_button|time_uilabel|best_uilabel)|survival_reset_price_uilabel)$"),
+		("boss_bar", "^boss_mode_(go_button|time_uilabel)$") };
 
 	// The buttons (by name) that open a panel, as a component of the scene on the button does.
 	static readonly (string buttons, string panel)[] Opens = {

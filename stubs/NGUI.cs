@@ -22,7 +22,9 @@ public class UISprite : UIWidget
 
 public class UIProgressBar : UIWidget
 {
-	public float value;
+	float current;
+	/// <summary>The bar's fill, kept between 0 and 1.</summary>
+	public float value { get => current; set => current = Mathf.Clamp01(value); }
 }
 
 public class UISlider : UIProgressBar { }

@@ -222,6 +222,7 @@ public class BattleTests : GameTest
 	[Fact]
 	public void an_enemy_finds_the_player_drives_closer_and_fires_when_its_gun_meets_the_target()
 	{
+		PlayerPrefs.SetString("config", "{\"sound\":0.3}");
 		Mission(0);
 		Run("wait 3.2");
 		ai_con ai = Enemies[0].GetComponent<ai_con>();
@@ -234,6 +235,8 @@ public class BattleTests : GameTest
 		Assert.True(Vector3.Distance(ai.transform.position, Player.transform.position) < 200);
 		Run("wait 20");
 		Assert.True(Player.state_con.had_damage);
+		// Every effect sound, hit ones too, plays at the sound setting.
+		Assert.DoesNotContain(reports, r => r.StartsWith("[sound]") && r.EndsWith("at volume 1"));
 		// The player's tank, whose AI is switched off, never runs it.
 		Assert.DoesNotContain("ai_con", errors.ToString());
 	}

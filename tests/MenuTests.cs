@@ -185,6 +185,7 @@ public class MenuTests : GameTest
 	{
 		save.mission = 2;
 		save.gold = 50;
+		save.last_team_mate = 1;
 		save.survivor_mode_time[0] = DateTime.Now.AddHours(-1).AddSeconds(-30).ToString();
 		save.boss_mode_time = DateTime.Now.AddHours(-2).AddSeconds(-30).ToString();
 		Menu();
@@ -193,9 +194,13 @@ public class MenuTests : GameTest
 		Assert.False(Shown("survivor_start_button") || Shown("boss_mode_go_button"));
 		Assert.StartsWith("22:59:", Label("survivor_time_uilabel"));
 		Assert.StartsWith("9:59:", Label("boss_mode_time_uilabel"));
+		Run("send UI ui_reset_survival_mode", "send UI ui_reset_boss_mode", "wait 1");
+		Run("click survivor_start_button", "click boss_mode_go_button", "wait 1.1");
+		Assert.Equal("main", Engine.CurrentScene);
 
 		player_data.hd.mission = 3;
-		Run("click survior_button", "send UI ui_reset_survival_mode", "send UI ui_reset_boss_mode");
+		player_data.hd.player_bought_tank = new[] { 0, 1 };
+		Run("click survior_button", "click boss_mode_button");
 		Assert.True(Shown("survivor_bar") && Shown("survivor_start_button") && Shown("boss_mode_go_button"));
 		Assert.Equal(50 - 8 - 35, player_data.hd.gold);
 		Run("send UI ui_reset_boss_mode");

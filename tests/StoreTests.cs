@@ -14,8 +14,9 @@ public class StoreTests : GameTest
 		Menu();
 		Run("click button_one_999");
 		Assert.Contains("[billing] gold_pack_09: not paid", reports);
-		Run("send UI iap_con_finish_iap gold_pack_09", "send UI ui_add_gold 1700");
+		Run("send UI iap_con_finish_iap gold_pack_09", "send UI ui_add_gold 1700", "send UI SendMessage iap_con_finish_iap");
 		Assert.Equal((10, 0), (player_data.hd.gold, player_data.hd.total_charged));
+		Assert.DoesNotContain(reports, r => r.StartsWith("[billing] consumed"));
 		Assert.False(Shown("button_one_2999"));
 
 		Paid("gold_pack_09");
@@ -69,6 +70,8 @@ public class StoreTests : GameTest
 		Assert.True(Shown("time_limited_button"));
 		Run("click button_time_799");
 		Assert.DoesNotContain("[billing] gold_pack_06: not paid", reports);
+		Assert.Matches("^(47:59:|48:0:0)", Label("button_time_label"));
+		Assert.True(Shown("button_time_label") && !Shown("bar_time_label"));
 		Run("click time_limited_button");
 		Assert.Matches("^END IN (47:59:|48:0:0)", Label("bar_time_label"));
 
