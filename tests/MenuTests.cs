@@ -64,8 +64,8 @@ public class MenuTests : GameTest
 		Assert.Single(Engine.AllObjects(), g => g.name.StartsWith("tank_") && g.name.EndsWith("(Clone)"));
 		Assert.Equal("WOLF", Label("tank_name_uilabel"));
 		Assert.Equal("800+160", Label("tank_core_uilabel"));
-		Assert.Equal(800f / 2300f, Get<UIProgressBar>("core_org_uiprogressbar").value, 4);
-		Assert.Equal(960f / 2300f, Get<UIProgressBar>("core_upgrade_uiprogressbar").value, 4);
+		Assert.Equal(800f / 3450f, Get<UIProgressBar>("core_org_uiprogressbar").value, 4);
+		Assert.Equal(960f / 3450f, Get<UIProgressBar>("core_upgrade_uiprogressbar").value, 4);
 		for (int i = 0; i < 20; i++) Run("send UI ui_next_tank");
 		Assert.Equal(17, player_data.cur_tank_id);
 		Assert.False(Shown("next_button"));
