@@ -226,9 +226,9 @@ public class ai_con : MonoBehaviour {
 		else {
 			flag = -1f;
 		}
-		if (target_dis > 50f) {
-			// Beyond 50, the point is at the midpoint between the tanks, pushed sideways by 20-70%
-			// of the distance, e.g. 100 away gives 20 to 70.
+		if (target && target_dis > 50f) {
+			// With a target beyond 50, the point is at the midpoint between the tanks, pushed sideways
+			// by 20-70% of the distance, e.g. 100 away gives 20 to 70.
 			way_pos = ((transform.position + target.transform.position) / 2f) + (transform.right * flag * UnityEngine.Random.Range(target_dis * 0.2f, target_dis * 0.7f));
 		}
 		else {

@@ -22,7 +22,7 @@ public class ani_con : MonoBehaviour {
 	}
 	
 	public virtual void Update () {
-		if (can_control && (track || track_l)) {
+		if (can_control && track) {
 			// Steering counts three times as much as speed so tracks also scroll while turning in
 			// place; the offset wraps back to 0 at 1.
 			lvdai_offset += ((rt_speed + (rt_steer * 3)) * Time.deltaTime) * lvdai_speed;

@@ -80,7 +80,7 @@ public class data_con : MonoBehaviour {
 		main_gun_damage = data_in.c_main_gun_damage ;
 		main_gun_acc = data_in.c_main_gun_acc ;
 		main_gun_firerate = data_in.c_main_gun_firerate;
-		// max_speed is not read here, so c_max_speed in the data has no effect.
+		max_speed = data_in.c_max_speed;
 		rot_speed = data_in.c_steer;	
 		main_gun_cd = 60/main_gun_firerate;
 		main_gun_acc_time = 3.1f - main_gun_acc/(main_gun_acc+10);

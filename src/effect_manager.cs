@@ -45,7 +45,7 @@ public class effect_manager : MonoBehaviour
             }
             else
             {
-                tree_array.RemoveAt(a);
+                tree_array.RemoveAt(a--);
             }
         }
     }

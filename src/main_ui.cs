@@ -691,7 +691,7 @@ public class main_ui : MonoBehaviour
 				// total recharge. ui_buy_tank checks level and recharge again before taking coins.
 				if (player_data.cur_tank_id == 17)
 				{
-					if (player_data.hd.lv <= 20 && player_data.hd.total_charged <= 25)
+					if (player_data.hd.lv < 20 && player_data.hd.total_charged < 25)
 					{
 						vip_lock.SetActive(true);
 						buy_lock.SetActive(true);
@@ -911,7 +911,7 @@ public class main_ui : MonoBehaviour
 		{
 			if (player_data.cur_tank_id == 17)
 			{
-				// For tank 17, level 20 or more than 25 $ recharged allows the purchase. A player
+				// For tank 17, level 20 or 25 $ recharged allows the purchase. A player
 				// short on both gets the gold prompt.
 				if (player_data.hd.lv >= 20 || (float)player_data.hd.total_charged >= 25f)
 				{

@@ -244,9 +244,10 @@ public class meldano : MonoBehaviour
             a = null;
             a = new WWW(ad_info_cache.ad_info[cur_ad_id].pic);
             yield return a;
-            if (((string.IsNullOrEmpty(a.error) && a.texture) 
-                && (a.texture.width > 760))){
-                    ad_tex = a.texture;
+            Texture2D tex = a.texture;
+            if (((string.IsNullOrEmpty(a.error) && tex) 
+                && (tex.width > 760))){
+                    ad_tex = tex;
                     tex_cache[cur_ad_id]=(ad_tex);
             }
         }else if (tex_cache[cur_ad_id])

@@ -129,10 +129,8 @@ public class player_data : MonoBehaviour {
 		// An empty or near-empty stored string counts as no save; the inspector defaults in
 		// player_data_hand become the starting data.
 		if (str.Length < 2){
-			str = JsonConvert.SerializeObject(player_data_hand);
-			// Set after the defaults were serialized, so this value is replaced by the deserialize
-			// below and not kept.
 			player_data_hand.install_game_date = System.DateTime.Now.ToString();
+			str = JsonConvert.SerializeObject(player_data_hand);
 
 		}
 
@@ -157,7 +155,7 @@ public class player_data : MonoBehaviour {
 		// parse
 		net_data_hand = new net_data_c();
 		net_data_hand = JsonConvert.DeserializeObject<net_data_c>(str);
-		player_data_cache = JsonConvert.DeserializeObject<player_data_c>(net_data_hand.data);
+		player_data_cache = JsonConvert.DeserializeObject<player_data_c>(net_data_hand.data ?? "");
 		player_name_cache = net_data_hand.name;
 
 		// check if have data bisaved on web

@@ -132,8 +132,8 @@ public class tank_born : MonoBehaviour {
 		if (id == 11) id = 10;
 		if (id > 16 ) id = 16;
 		GameObject org = null;
-		// get_next_pos needs at least two positions in pos_all, and at least one far enough from
-		// the player, or it never returns.
+		// get_next_pos needs a position other than the last one that is far enough from the
+		// player, or it never returns.
 		org = (GameObject)Instantiate(tank_all[id], (Vector3)pos_all[get_next_pos()], this.transform.rotation );
 		org.SetActive(true);
 		org.tag = "enemy";
@@ -194,6 +194,7 @@ public class tank_born : MonoBehaviour {
 			next_pos = UnityEngine.Random.Range(0, pos_all.length);
 		}
 
+		last_pos_id = next_pos;
 		return next_pos;
 
 	}

@@ -294,7 +294,7 @@ if (gun)
                 + gun.transform.forward * 50
                     + ((gun.transform.right * Random.Range(-2.1f, 2.1f) + gun.transform.up * Random.Range(-2.1f, 2.1f)) * data_con.main_gun_acc_bias * (1 + cur_aim_acc) * aim_value);
 
-            gun_dir = (_tar_pos - gun.transform.position + gun.transform.forward * paoguan_length).normalized;
+            gun_dir = (_tar_pos - (gun.transform.position + gun.transform.forward * paoguan_length)).normalized;
             float hit_dis;
             hit_dis = 0;
             hit_dis = 800;

@@ -20,7 +20,7 @@ public class terrain_tree_light : MonoBehaviour
     public void Start()
     {
         terrain = GetComponent<Terrain>();
-        terrain_data = Terrain.activeTerrain.terrainData;
+        terrain_data = terrain.terrainData;
         tree_instance = terrain_data.treeInstances;
         tree_count = terrain_data.treeInstanceCount;
         light_dir = lightobj.transform.forward;

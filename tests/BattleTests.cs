@@ -235,6 +235,12 @@ public class BattleTests : GameTest
 		Assert.True(Vector3.Distance(ai.transform.position, Player.transform.position) < 200);
 		Run("wait 20");
 		Assert.True(Player.state_con.had_damage);
+		// Hit while out of sight, with no target found: it strafes from where it stands.
+		ai.transform.position = Player.transform.position + new Vector3(0, 0, 600);
+		Run("wait 1");
+		Assert.Null(ai.target);
+		for (int i = 0; i < 20 && ai.action != 3; i++) ai.GetComponent<state_con>().get_damage(new tank_damage_c { damage = 1, pos_type = 0 });
+		Assert.Equal(3, ai.action);
 		// Every effect sound, hit ones too, plays at the sound setting.
 		Assert.DoesNotContain(reports, r => r.StartsWith("[sound]") && r.EndsWith("at volume 1"));
 		// The player's tank, whose AI is switched off, never runs it.

@@ -121,6 +121,9 @@ public class OnlineTests : GameTest
 		account_con.issetdataowner = false;
 		data.net_data_back(answer);
 		Assert.False(account_con.issetdataowner || account_con.indecide);
+		// An account with no stored progress may answer with no data at all.
+		data.net_data_back("{\"account_id\":\"someone_else\",\"data\":null}");
+		Assert.False(account_con.issetdataowner || account_con.indecide);
 	}
 
 	[Fact]
