@@ -47,7 +47,7 @@ public class ani_con : MonoBehaviour {
 			}
 			// Pitch rises with speed plus steering, e.g. a sum of 4 gives 1.0, clamped to 0.4-1.1.
 			GetComponent<AudioSource>().pitch = Mathf.Clamp(((Mathf.Abs(rt_speed) + Mathf.Abs(rt_steer)) + 3) / 7, 0.4f, 1.1f);
-			GetComponent<AudioSource>().volume = (float)config_ui.config.sound;
+			GetComponent<AudioSource>().volume = config_ui.config.sound;
 		}
 		else {
 			// Silent while not controllable or without track renderers.

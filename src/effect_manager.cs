@@ -55,7 +55,7 @@ public class effect_manager : MonoBehaviour
         a = (GameObject)UnityEngine.Object.Instantiate(tank_fire_effect, pos, (tank_fire_effect.transform.rotation));
         a.transform.forward=((dir));
         a.GetComponent<AudioSource>().pitch=(UnityEngine.Random.Range(0.6f, 1f));
-        a.GetComponent<AudioSource>().volume=((float)(config_ui.config.sound));
+        a.GetComponent<AudioSource>().volume=config_ui.config.sound;
         a.SetActive(true);
     }
     public void do_hit_tank_effect(Vector3 pos, Vector3 dir, GameObject tank)
@@ -64,7 +64,7 @@ public class effect_manager : MonoBehaviour
         a = (GameObject)UnityEngine.Object.Instantiate(hit_tank_effect, pos, (hit_tank_effect.transform.rotation));
         a.transform.forward=((dir));
         a.GetComponent<AudioSource>().pitch=(UnityEngine.Random.Range(0.6f, 1f));
-        a.GetComponent<AudioSource>().volume=((float)(config_ui.config.sound));
+        a.GetComponent<AudioSource>().volume=config_ui.config.sound;
         a.SetActive(true);
         GameObject b = null;
         b = (GameObject)UnityEngine.Object.Instantiate(hit_smoke, pos, (hit_smoke.transform.rotation));
@@ -77,7 +77,7 @@ public class effect_manager : MonoBehaviour
         a = (GameObject)UnityEngine.Object.Instantiate(hit_ground_effect, pos, (hit_ground_effect.transform.rotation));
         a.transform.forward=((dir));
         a.GetComponent<AudioSource>().pitch=(UnityEngine.Random.Range(0.6f, 1f));
-        a.GetComponent<AudioSource>().volume=((float)(config_ui.config.sound));
+        a.GetComponent<AudioSource>().volume=config_ui.config.sound;
         a.SetActive(true);
     }
     public void do_tank_bomb_effect(Vector3 pos)
@@ -89,7 +89,7 @@ public class effect_manager : MonoBehaviour
         y.y = x;
         a.transform.localEulerAngles = y;
         a.GetComponent<AudioSource>().pitch=(UnityEngine.Random.Range(0.6f, 1f));
-        a.GetComponent<AudioSource>().volume=((float)(config_ui.config.sound));
+        a.GetComponent<AudioSource>().volume=config_ui.config.sound;
         a.SetActive(true);
     }
     public void do_dead_smoke(Vector3 pos)
@@ -101,7 +101,7 @@ public class effect_manager : MonoBehaviour
         y.y = x;
         a.transform.localEulerAngles = y;
         a.GetComponent<AudioSource>().pitch=(UnityEngine.Random.Range(0.6f, 1f));
-        a.GetComponent<AudioSource>().volume=((float)(config_ui.config.sound));
+        a.GetComponent<AudioSource>().volume=config_ui.config.sound;
         a.SetActive(true);
     }
     public void tree_go_down(GameObject tree, Transform tank)
@@ -119,7 +119,7 @@ public class effect_manager : MonoBehaviour
         tree.AddComponent(typeof(AudioSource));
         tree.GetComponent<AudioSource>().clip=(tree_sound[UnityEngine.Random.Range(0, tree_sound.Length)]);
         tree.GetComponent<AudioSource>().pitch=(0.6f + UnityEngine.Random.value * 0.5f);
-        tree.GetComponent<AudioSource>().volume=((float)(config_ui.config.sound));
+        tree.GetComponent<AudioSource>().volume=config_ui.config.sound;
         tree.GetComponent<AudioSource>().minDistance=10f;
         tree.GetComponent<AudioSource>().spatialBlend=(1);
         tree.GetComponent<AudioSource>().Play();

@@ -18,8 +18,8 @@ public class help_con : MonoBehaviour
     public ai_con ai_con = null;
     public IEnumerator Start()
     {
-        enemy_state_con = (help_enemy.GetComponent("state_con") as state_con);
-        ai_con = (help_enemy.GetComponent("ai_con") as ai_con);
+        enemy_state_con = help_enemy.GetComponent<state_con>();
+        ai_con = help_enemy.GetComponent<ai_con>();
         help_enemy.SetActive(false);
         aim_button.SetActive(false);
         fire_button.SetActive(false);

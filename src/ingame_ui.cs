@@ -29,7 +29,7 @@ public class ingame_ui : MonoBehaviour {
     {
         inquit = false;
         final_bar.SetActive(false);
-        cam_con = (FindObjectOfType(typeof(cam_con)) as cam_con);
+        cam_con = FindObjectOfType<cam_con>();
     }
 
     public void update_ui()
@@ -71,28 +71,28 @@ public class ingame_ui : MonoBehaviour {
             yield return new WaitForSeconds(1.5f);
             if (iswin)
             {
-                AudioSource.PlayClipAtPoint(win_sound, cam_con.transform.position , (float)config_ui.config.sound);
+                AudioSource.PlayClipAtPoint(win_sound, cam_con.transform.position , config_ui.config.sound);
             }
             else
             {
-                AudioSource.PlayClipAtPoint(lose_sound, cam_con.transform.position, (float)config_ui.config.sound);
+                AudioSource.PlayClipAtPoint(lose_sound, cam_con.transform.position, config_ui.config.sound);
             }
-            AudioSource.PlayClipAtPoint(ui_sound, cam_con.transform.position , (float)config_ui.config.sound);
+            AudioSource.PlayClipAtPoint(ui_sound, cam_con.transform.position , config_ui.config.sound);
             final_bar.SetActive(true);
             yield return new WaitForSeconds(.2f);
-            AudioSource.PlayClipAtPoint(ui_sound, cam_con.transform.position , (float)config_ui.config.sound);
+            AudioSource.PlayClipAtPoint(ui_sound, cam_con.transform.position , config_ui.config.sound);
             title.SetActive(true);
             yield return new WaitForSeconds(.2f);
-            AudioSource.PlayClipAtPoint(ui_sound, cam_con.transform.position , (float)config_ui.config.sound);
+            AudioSource.PlayClipAtPoint(ui_sound, cam_con.transform.position , config_ui.config.sound);
             final_reward.SetActive(true);
             yield return new WaitForSeconds(.2f);
-            AudioSource.PlayClipAtPoint(ui_sound, cam_con.transform.position , (float)config_ui.config.sound);
+            AudioSource.PlayClipAtPoint(ui_sound, cam_con.transform.position , config_ui.config.sound);
             coin_uilabel.gameObject.SetActive(true);
             yield return new WaitForSeconds(.2f);
-            AudioSource.PlayClipAtPoint(ui_sound, cam_con.transform.position , (float)config_ui.config.sound);
+            AudioSource.PlayClipAtPoint(ui_sound, cam_con.transform.position , config_ui.config.sound);
             medal_uilabel.gameObject.SetActive(true);
             yield return new WaitForSeconds(.2f);
-            AudioSource.PlayClipAtPoint(ui_sound, cam_con.transform.position , (float)config_ui.config.sound);
+            AudioSource.PlayClipAtPoint(ui_sound, cam_con.transform.position , config_ui.config.sound);
             exp_uilabel.gameObject.SetActive(true);
             yield return new WaitForSeconds(.6f);
             if (iswin)
@@ -104,7 +104,7 @@ public class ingame_ui : MonoBehaviour {
                 mission_failed.SetActive(true);
             }
             yield return new WaitForSeconds(.5f);
-            AudioSource.PlayClipAtPoint(ui_sound, cam_con.transform.position , (float)config_ui.config.sound);
+            AudioSource.PlayClipAtPoint(ui_sound, cam_con.transform.position , config_ui.config.sound);
             yield return new WaitForSeconds(.4f);
             if (iswin)
             {

@@ -11,7 +11,7 @@ public class logo : UnityEngine.MonoBehaviour
 
     public virtual System.Collections.IEnumerator Start()
     {
-        yield return new UnityEngine.WaitForSeconds((float)2);
+        yield return new UnityEngine.WaitForSeconds(2f);
         // PlayerPrefs.GetInt returns 0 when "help" was never saved, so a first run opens the
         // tutorial.
         if (UnityEngine.PlayerPrefs.GetInt("help") == 0)

@@ -430,7 +430,7 @@ public class main_ui : MonoBehaviour
 		info_boss_killed_uilabel.text = player_data.hd.all_boss_mode_win.ToString();
 		// Adding 0.0001 to the shot count keeps the division finite when nothing has been fired
 		// yet, so a new player sees "0.00 %".
-		info_hit_rate_uilabel.text = ((float)player_data.hd.all_hit * 100f / ((float)player_data.hd.all_fire + 0.0001f)).ToString("f2") + " %";
+		info_hit_rate_uilabel.text = (player_data.hd.all_hit * 100f / (player_data.hd.all_fire + 0.0001f)).ToString("f2") + " %";
 		gameObject.SendMessage("ui_refresh_reward", SendMessageOptions.DontRequireReceiver);
 	}
 
@@ -733,49 +733,49 @@ public class main_ui : MonoBehaviour
 		refresh_survivor_time();
 		// Each upgrade level adds 5 % of the base stat. A core with 400 hp at armor level 3 shows
 		// "400+60". One armor level raises all six armor parts.
-		tank_core_uilabel.text = this.tank_born.tank_con.data_con.core_max_hp.ToString() + "+" + (this.tank_born.tank_con.data_con.core_max_hp * 0.05f * (float)player_data.hd.upgrade_armor[player_data.cur_tank_id]).ToString("f0");
-		tank_front_uilabel.text = this.tank_born.tank_con.data_con.front_armor_max_hp.ToString() + "+" + (this.tank_born.tank_con.data_con.front_armor_max_hp * 0.05f * (float)player_data.hd.upgrade_armor[player_data.cur_tank_id]).ToString("f0");
-		tank_right_uilabel.text = this.tank_born.tank_con.data_con.side_armor_r_max_hp.ToString() + "+" + (this.tank_born.tank_con.data_con.side_armor_r_max_hp * 0.05f * (float)player_data.hd.upgrade_armor[player_data.cur_tank_id]).ToString("f0");
-		tank_left_uilabel.text = this.tank_born.tank_con.data_con.side_armor_l_max_hp.ToString() + "+" + (this.tank_born.tank_con.data_con.side_armor_l_max_hp * 0.05f * (float)player_data.hd.upgrade_armor[player_data.cur_tank_id]).ToString("f0");
-		tank_back_uilabel.text = this.tank_born.tank_con.data_con.ass_armor_max_hp.ToString() + "+" + (this.tank_born.tank_con.data_con.ass_armor_max_hp * 0.05f * (float)player_data.hd.upgrade_armor[player_data.cur_tank_id]).ToString("f0");
-		tank_turret_uilabel.text = this.tank_born.tank_con.data_con.turret_armor_max_hp.ToString() + "+" + (this.tank_born.tank_con.data_con.turret_armor_max_hp * 0.05f * (float)player_data.hd.upgrade_armor[player_data.cur_tank_id]).ToString("f0");
-		tank_damage_uilabel.text = this.tank_born.tank_con.data_con.main_gun_damage.ToString() + "+" + (this.tank_born.tank_con.data_con.main_gun_damage * 0.05f * (float)player_data.hd.upgrade_damage[player_data.cur_tank_id]).ToString("f0");
-		tank_speed_uilabel.text = this.tank_born.tank_con.data_con.max_speed.ToString("f1") + "+" + (this.tank_born.tank_con.data_con.max_speed * 0.05f * (float)player_data.hd.upgrade_speed[player_data.cur_tank_id]).ToString("f1");
-		tank_steer_uilabel.text = this.tank_born.tank_con.data_con.rot_speed.ToString("f1") + "+" + (this.tank_born.tank_con.data_con.rot_speed * 0.05f * (float)player_data.hd.upgrade_steer[player_data.cur_tank_id]).ToString("f1");
-		tank_acc_uilabel.text = this.tank_born.tank_con.data_con.main_gun_acc.ToString("f1") + "+" + (this.tank_born.tank_con.data_con.main_gun_acc * 0.05f * (float)player_data.hd.upgrade_acc[player_data.cur_tank_id]).ToString("f1");
-		tank_firerate_uilabel.text = this.tank_born.tank_con.data_con.main_gun_firerate.ToString("f1") + "+" + (this.tank_born.tank_con.data_con.main_gun_firerate * 0.05f * (float)player_data.hd.upgrade_firerate[player_data.cur_tank_id]).ToString("f1");
+		tank_core_uilabel.text = this.tank_born.tank_con.data_con.core_max_hp.ToString() + "+" + (this.tank_born.tank_con.data_con.core_max_hp * 0.05f * player_data.hd.upgrade_armor[player_data.cur_tank_id]).ToString("f0");
+		tank_front_uilabel.text = this.tank_born.tank_con.data_con.front_armor_max_hp.ToString() + "+" + (this.tank_born.tank_con.data_con.front_armor_max_hp * 0.05f * player_data.hd.upgrade_armor[player_data.cur_tank_id]).ToString("f0");
+		tank_right_uilabel.text = this.tank_born.tank_con.data_con.side_armor_r_max_hp.ToString() + "+" + (this.tank_born.tank_con.data_con.side_armor_r_max_hp * 0.05f * player_data.hd.upgrade_armor[player_data.cur_tank_id]).ToString("f0");
+		tank_left_uilabel.text = this.tank_born.tank_con.data_con.side_armor_l_max_hp.ToString() + "+" + (this.tank_born.tank_con.data_con.side_armor_l_max_hp * 0.05f * player_data.hd.upgrade_armor[player_data.cur_tank_id]).ToString("f0");
+		tank_back_uilabel.text = this.tank_born.tank_con.data_con.ass_armor_max_hp.ToString() + "+" + (this.tank_born.tank_con.data_con.ass_armor_max_hp * 0.05f * player_data.hd.upgrade_armor[player_data.cur_tank_id]).ToString("f0");
+		tank_turret_uilabel.text = this.tank_born.tank_con.data_con.turret_armor_max_hp.ToString() + "+" + (this.tank_born.tank_con.data_con.turret_armor_max_hp * 0.05f * player_data.hd.upgrade_armor[player_data.cur_tank_id]).ToString("f0");
+		tank_damage_uilabel.text = this.tank_born.tank_con.data_con.main_gun_damage.ToString() + "+" + (this.tank_born.tank_con.data_con.main_gun_damage * 0.05f * player_data.hd.upgrade_damage[player_data.cur_tank_id]).ToString("f0");
+		tank_speed_uilabel.text = this.tank_born.tank_con.data_con.max_speed.ToString("f1") + "+" + (this.tank_born.tank_con.data_con.max_speed * 0.05f * player_data.hd.upgrade_speed[player_data.cur_tank_id]).ToString("f1");
+		tank_steer_uilabel.text = this.tank_born.tank_con.data_con.rot_speed.ToString("f1") + "+" + (this.tank_born.tank_con.data_con.rot_speed * 0.05f * player_data.hd.upgrade_steer[player_data.cur_tank_id]).ToString("f1");
+		tank_acc_uilabel.text = this.tank_born.tank_con.data_con.main_gun_acc.ToString("f1") + "+" + (this.tank_born.tank_con.data_con.main_gun_acc * 0.05f * player_data.hd.upgrade_acc[player_data.cur_tank_id]).ToString("f1");
+		tank_firerate_uilabel.text = this.tank_born.tank_con.data_con.main_gun_firerate.ToString("f1") + "+" + (this.tank_born.tank_con.data_con.main_gun_firerate * 0.05f * player_data.hd.upgrade_firerate[player_data.cur_tank_id]).ToString("f1");
 		// Bars show the stat as a fraction of the largest value in player_data. The upgrade bar
 		// sits on top and includes the bonus.
 		core_org_uiprogressbar.value = this.tank_born.tank_con.data_con.core_max_hp / this.player_data.max_core;
-		core_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.core_max_hp + this.tank_born.tank_con.data_con.core_max_hp * 0.05f * (float)player_data.hd.upgrade_armor[player_data.cur_tank_id]) / this.player_data.max_core;
+		core_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.core_max_hp + this.tank_born.tank_con.data_con.core_max_hp * 0.05f * player_data.hd.upgrade_armor[player_data.cur_tank_id]) / this.player_data.max_core;
 		front_org_uiprogressbar.value = this.tank_born.tank_con.data_con.front_armor_max_hp / this.player_data.max_front;
-		front_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.front_armor_max_hp + this.tank_born.tank_con.data_con.front_armor_max_hp * 0.05f * (float)player_data.hd.upgrade_armor[player_data.cur_tank_id]) / this.player_data.max_front;
+		front_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.front_armor_max_hp + this.tank_born.tank_con.data_con.front_armor_max_hp * 0.05f * player_data.hd.upgrade_armor[player_data.cur_tank_id]) / this.player_data.max_front;
 		right_org_uiprogressbar.value = this.tank_born.tank_con.data_con.side_armor_r_max_hp / this.player_data.max_right;
-		right_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.side_armor_r_max_hp + this.tank_born.tank_con.data_con.side_armor_r_max_hp * 0.05f * (float)player_data.hd.upgrade_armor[player_data.cur_tank_id]) / this.player_data.max_right;
+		right_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.side_armor_r_max_hp + this.tank_born.tank_con.data_con.side_armor_r_max_hp * 0.05f * player_data.hd.upgrade_armor[player_data.cur_tank_id]) / this.player_data.max_right;
 		left_org_uiprogressbar.value = this.tank_born.tank_con.data_con.side_armor_l_max_hp / this.player_data.max_left;
-		left_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.side_armor_l_max_hp + this.tank_born.tank_con.data_con.side_armor_l_max_hp * 0.05f * (float)player_data.hd.upgrade_armor[player_data.cur_tank_id]) / this.player_data.max_left;
+		left_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.side_armor_l_max_hp + this.tank_born.tank_con.data_con.side_armor_l_max_hp * 0.05f * player_data.hd.upgrade_armor[player_data.cur_tank_id]) / this.player_data.max_left;
 		back_org_uiprogressbar.value = this.tank_born.tank_con.data_con.ass_armor_max_hp / this.player_data.max_back;
-		back_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.ass_armor_max_hp + this.tank_born.tank_con.data_con.ass_armor_max_hp * 0.05f * (float)player_data.hd.upgrade_armor[player_data.cur_tank_id]) / this.player_data.max_back;
+		back_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.ass_armor_max_hp + this.tank_born.tank_con.data_con.ass_armor_max_hp * 0.05f * player_data.hd.upgrade_armor[player_data.cur_tank_id]) / this.player_data.max_back;
 		turret_org_uiprogressbar.value = this.tank_born.tank_con.data_con.turret_armor_max_hp / this.player_data.max_turret;
-		turret_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.turret_armor_max_hp + this.tank_born.tank_con.data_con.turret_armor_max_hp * 0.05f * (float)player_data.hd.upgrade_armor[player_data.cur_tank_id]) / this.player_data.max_turret;
+		turret_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.turret_armor_max_hp + this.tank_born.tank_con.data_con.turret_armor_max_hp * 0.05f * player_data.hd.upgrade_armor[player_data.cur_tank_id]) / this.player_data.max_turret;
 		damage_org_uiprogressbar.value = this.tank_born.tank_con.data_con.main_gun_damage / this.player_data.max_damage;
-		damage_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.main_gun_damage + this.tank_born.tank_con.data_con.main_gun_damage * 0.05f * (float)player_data.hd.upgrade_damage[player_data.cur_tank_id]) / this.player_data.max_damage;
+		damage_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.main_gun_damage + this.tank_born.tank_con.data_con.main_gun_damage * 0.05f * player_data.hd.upgrade_damage[player_data.cur_tank_id]) / this.player_data.max_damage;
 		speed_org_uiprogressbar.value = this.tank_born.tank_con.data_con.max_speed / this.player_data.max_speed;
-		speed_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.max_speed + this.tank_born.tank_con.data_con.max_speed * 0.05f * (float)player_data.hd.upgrade_speed[player_data.cur_tank_id]) / this.player_data.max_speed;
+		speed_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.max_speed + this.tank_born.tank_con.data_con.max_speed * 0.05f * player_data.hd.upgrade_speed[player_data.cur_tank_id]) / this.player_data.max_speed;
 		steer_org_uiprogressbar.value = this.tank_born.tank_con.data_con.rot_speed / this.player_data.max_steer;
-		steer_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.rot_speed + this.tank_born.tank_con.data_con.rot_speed * 0.05f * (float)player_data.hd.upgrade_steer[player_data.cur_tank_id]) / this.player_data.max_steer;
+		steer_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.rot_speed + this.tank_born.tank_con.data_con.rot_speed * 0.05f * player_data.hd.upgrade_steer[player_data.cur_tank_id]) / this.player_data.max_steer;
 		acc_org_uiprogressbar.value = this.tank_born.tank_con.data_con.main_gun_acc / this.player_data.max_acc;
-		acc_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.main_gun_acc + this.tank_born.tank_con.data_con.main_gun_acc * 0.05f * (float)player_data.hd.upgrade_acc[player_data.cur_tank_id]) / this.player_data.max_acc;
+		acc_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.main_gun_acc + this.tank_born.tank_con.data_con.main_gun_acc * 0.05f * player_data.hd.upgrade_acc[player_data.cur_tank_id]) / this.player_data.max_acc;
 		firerate_org_uiprogressbar.value = this.tank_born.tank_con.data_con.main_gun_firerate / this.player_data.max_firerate;
-		firerate_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.main_gun_firerate + this.tank_born.tank_con.data_con.main_gun_firerate * 0.05f * (float)player_data.hd.upgrade_firerate[player_data.cur_tank_id]) / this.player_data.max_firerate;
+		firerate_upgrade_uiprogressbar.value = (this.tank_born.tank_con.data_con.main_gun_firerate + this.tank_born.tank_con.data_con.main_gun_firerate * 0.05f * player_data.hd.upgrade_firerate[player_data.cur_tank_id]) / this.player_data.max_firerate;
 		upgrade_armor_cur_lv_uilabel.text = "LV." + player_data.hd.upgrade_armor[player_data.cur_tank_id].ToString();
-		upgrade_armor_cur_value_uilabel.text = "+" + (this.tank_born.tank_con.data_con.core_max_hp * 0.05f * (float)player_data.hd.upgrade_armor[player_data.cur_tank_id]).ToString("f0");
-		upgrade_armor_next_uilabel.text = "LV." + (player_data.hd.upgrade_armor[player_data.cur_tank_id] + 1).ToString() + "  +" + (this.tank_born.tank_con.data_con.core_max_hp * 0.05f * (float)(player_data.hd.upgrade_armor[player_data.cur_tank_id] + 1)).ToString("f0");
+		upgrade_armor_cur_value_uilabel.text = "+" + (this.tank_born.tank_con.data_con.core_max_hp * 0.05f * player_data.hd.upgrade_armor[player_data.cur_tank_id]).ToString("f0");
+		upgrade_armor_next_uilabel.text = "LV." + (player_data.hd.upgrade_armor[player_data.cur_tank_id] + 1).ToString() + "  +" + (this.tank_born.tank_con.data_con.core_max_hp * 0.05f * (player_data.hd.upgrade_armor[player_data.cur_tank_id] + 1)).ToString("f0");
 		// Cost of the next level = tank price × rate × (current level + 1). The rates are 0.068
 		// armor, 0.089 damage, 0.045 speed, 0.055 steer, 0.032 accuracy and 0.073 fire rate. A
 		// 10000-coin tank at armor level 2 pays 2040 for level 3. These rates must match
 		// ui_upgrade_tank.
-		upgrade_armor_coin_uilabel.text = (this.player_data.tank_price[player_data.cur_tank_id] * 0.068f * (float)(player_data.hd.upgrade_armor[player_data.cur_tank_id] + 1)).ToString("f0");
+		upgrade_armor_coin_uilabel.text = (this.player_data.tank_price[player_data.cur_tank_id] * 0.068f * (player_data.hd.upgrade_armor[player_data.cur_tank_id] + 1)).ToString("f0");
 		// Level 10 is the cap for each stat. Its upgrade row is hidden from then on, which is the
 		// only thing that stops further buys.
 		if (player_data.hd.upgrade_armor[player_data.cur_tank_id] >= 10)
@@ -787,9 +787,9 @@ public class main_ui : MonoBehaviour
 			upgrade_armor_root.SetActive(true);
 		}
 		upgrade_damage_cur_lv_uilabel.text = "LV." + player_data.hd.upgrade_damage[player_data.cur_tank_id].ToString();
-		upgrade_damage_cur_value_uilabel.text = "+" + (this.tank_born.tank_con.data_con.main_gun_damage * 0.05f * (float)player_data.hd.upgrade_damage[player_data.cur_tank_id]).ToString("f0");
-		upgrade_damage_next_uilabel.text = "LV." + (player_data.hd.upgrade_damage[player_data.cur_tank_id] + 1).ToString() + "  +" + (this.tank_born.tank_con.data_con.main_gun_damage * 0.05f * (float)(player_data.hd.upgrade_damage[player_data.cur_tank_id] + 1)).ToString("f0");
-		upgrade_damage_coin_uilabel.text = (this.player_data.tank_price[player_data.cur_tank_id] * 0.089f * (float)(player_data.hd.upgrade_damage[player_data.cur_tank_id] + 1)).ToString("f0");
+		upgrade_damage_cur_value_uilabel.text = "+" + (this.tank_born.tank_con.data_con.main_gun_damage * 0.05f * player_data.hd.upgrade_damage[player_data.cur_tank_id]).ToString("f0");
+		upgrade_damage_next_uilabel.text = "LV." + (player_data.hd.upgrade_damage[player_data.cur_tank_id] + 1).ToString() + "  +" + (this.tank_born.tank_con.data_con.main_gun_damage * 0.05f * (player_data.hd.upgrade_damage[player_data.cur_tank_id] + 1)).ToString("f0");
+		upgrade_damage_coin_uilabel.text = (this.player_data.tank_price[player_data.cur_tank_id] * 0.089f * (player_data.hd.upgrade_damage[player_data.cur_tank_id] + 1)).ToString("f0");
 		if (player_data.hd.upgrade_damage[player_data.cur_tank_id] >= 10)
 		{
 			upgrade_damage_root.SetActive(false);
@@ -799,9 +799,9 @@ public class main_ui : MonoBehaviour
 			upgrade_damage_root.SetActive(true);
 		}
 		upgrade_speed_cur_lv_uilabel.text = "LV." + player_data.hd.upgrade_speed[player_data.cur_tank_id].ToString();
-		upgrade_speed_cur_value_uilabel.text = "+" + (this.tank_born.tank_con.data_con.max_speed * 0.05f * (float)player_data.hd.upgrade_speed[player_data.cur_tank_id]).ToString("f1");
-		upgrade_speed_next_uilabel.text = "LV." + (player_data.hd.upgrade_speed[player_data.cur_tank_id] + 1).ToString() + "  +" + (this.tank_born.tank_con.data_con.max_speed * 0.05f * (float)(player_data.hd.upgrade_speed[player_data.cur_tank_id] + 1)).ToString("f1");
-		upgrade_speed_coin_uilabel.text = (this.player_data.tank_price[player_data.cur_tank_id] * 0.045f * (float)(player_data.hd.upgrade_speed[player_data.cur_tank_id] + 1)).ToString("f0");
+		upgrade_speed_cur_value_uilabel.text = "+" + (this.tank_born.tank_con.data_con.max_speed * 0.05f * player_data.hd.upgrade_speed[player_data.cur_tank_id]).ToString("f1");
+		upgrade_speed_next_uilabel.text = "LV." + (player_data.hd.upgrade_speed[player_data.cur_tank_id] + 1).ToString() + "  +" + (this.tank_born.tank_con.data_con.max_speed * 0.05f * (player_data.hd.upgrade_speed[player_data.cur_tank_id] + 1)).ToString("f1");
+		upgrade_speed_coin_uilabel.text = (this.player_data.tank_price[player_data.cur_tank_id] * 0.045f * (player_data.hd.upgrade_speed[player_data.cur_tank_id] + 1)).ToString("f0");
 		if (player_data.hd.upgrade_speed[player_data.cur_tank_id] >= 10)
 		{
 			upgrade_speed_root.SetActive(false);
@@ -811,9 +811,9 @@ public class main_ui : MonoBehaviour
 			upgrade_speed_root.SetActive(true);
 		}
 		upgrade_steer_cur_lv_uilabel.text = "LV." + player_data.hd.upgrade_steer[player_data.cur_tank_id].ToString();
-		upgrade_steer_cur_value_uilabel.text = "+" + (this.tank_born.tank_con.data_con.rot_speed * 0.05f * (float)player_data.hd.upgrade_steer[player_data.cur_tank_id]).ToString("f1");
-		upgrade_steer_next_uilabel.text = "LV." + (player_data.hd.upgrade_steer[player_data.cur_tank_id] + 1).ToString() + "  +" + (this.tank_born.tank_con.data_con.rot_speed * 0.05f * (float)(player_data.hd.upgrade_steer[player_data.cur_tank_id] + 1)).ToString("f1");
-		upgrade_steer_coin_uilabel.text = (this.player_data.tank_price[player_data.cur_tank_id] * 0.055f * (float)(player_data.hd.upgrade_steer[player_data.cur_tank_id] + 1)).ToString("f0");
+		upgrade_steer_cur_value_uilabel.text = "+" + (this.tank_born.tank_con.data_con.rot_speed * 0.05f * player_data.hd.upgrade_steer[player_data.cur_tank_id]).ToString("f1");
+		upgrade_steer_next_uilabel.text = "LV." + (player_data.hd.upgrade_steer[player_data.cur_tank_id] + 1).ToString() + "  +" + (this.tank_born.tank_con.data_con.rot_speed * 0.05f * (player_data.hd.upgrade_steer[player_data.cur_tank_id] + 1)).ToString("f1");
+		upgrade_steer_coin_uilabel.text = (this.player_data.tank_price[player_data.cur_tank_id] * 0.055f * (player_data.hd.upgrade_steer[player_data.cur_tank_id] + 1)).ToString("f0");
 		if (player_data.hd.upgrade_steer[player_data.cur_tank_id] >= 10)
 		{
 			upgrade_steer_root.SetActive(false);
@@ -823,9 +823,9 @@ public class main_ui : MonoBehaviour
 			upgrade_steer_root.SetActive(true);
 		}
 		upgrade_acc_cur_lv_uilabel.text = "LV." + player_data.hd.upgrade_acc[player_data.cur_tank_id].ToString();
-		upgrade_acc_cur_value_uilabel.text = "+" + (this.tank_born.tank_con.data_con.main_gun_acc * 0.05f * (float)player_data.hd.upgrade_acc[player_data.cur_tank_id]).ToString("f1");
-		upgrade_acc_next_uilabel.text = "LV." + (player_data.hd.upgrade_acc[player_data.cur_tank_id] + 1).ToString() + "  +" + (this.tank_born.tank_con.data_con.main_gun_acc * 0.05f * (float)(player_data.hd.upgrade_acc[player_data.cur_tank_id] + 1)).ToString("f1");
-		upgrade_acc_coin_uilabel.text = (this.player_data.tank_price[player_data.cur_tank_id] * 0.032f * (float)(player_data.hd.upgrade_acc[player_data.cur_tank_id] + 1)).ToString("f0");
+		upgrade_acc_cur_value_uilabel.text = "+" + (this.tank_born.tank_con.data_con.main_gun_acc * 0.05f * player_data.hd.upgrade_acc[player_data.cur_tank_id]).ToString("f1");
+		upgrade_acc_next_uilabel.text = "LV." + (player_data.hd.upgrade_acc[player_data.cur_tank_id] + 1).ToString() + "  +" + (this.tank_born.tank_con.data_con.main_gun_acc * 0.05f * (player_data.hd.upgrade_acc[player_data.cur_tank_id] + 1)).ToString("f1");
+		upgrade_acc_coin_uilabel.text = (this.player_data.tank_price[player_data.cur_tank_id] * 0.032f * (player_data.hd.upgrade_acc[player_data.cur_tank_id] + 1)).ToString("f0");
 		if (player_data.hd.upgrade_acc[player_data.cur_tank_id] >= 10)
 		{
 			upgrade_acc_root.SetActive(false);
@@ -835,9 +835,9 @@ public class main_ui : MonoBehaviour
 			upgrade_acc_root.SetActive(true);
 		}
 		upgrade_firerate_cur_lv_uilabel.text = "LV." + player_data.hd.upgrade_firerate[player_data.cur_tank_id].ToString();
-		upgrade_firerate_cur_value_uilabel.text = "+" + (this.tank_born.tank_con.data_con.main_gun_firerate * 0.05f * (float)player_data.hd.upgrade_firerate[player_data.cur_tank_id]).ToString("f1");
-		upgrade_firerate_next_uilabel.text = "LV." + (player_data.hd.upgrade_firerate[player_data.cur_tank_id] + 1).ToString() + "  +" + (this.tank_born.tank_con.data_con.main_gun_firerate * 0.05f * (float)(player_data.hd.upgrade_firerate[player_data.cur_tank_id] + 1)).ToString("f1");
-		upgrade_firerate_coin_uilabel.text = (this.player_data.tank_price[player_data.cur_tank_id] * 0.073f * (float)(player_data.hd.upgrade_firerate[player_data.cur_tank_id] + 1)).ToString("f0");
+		upgrade_firerate_cur_value_uilabel.text = "+" + (this.tank_born.tank_con.data_con.main_gun_firerate * 0.05f * player_data.hd.upgrade_firerate[player_data.cur_tank_id]).ToString("f1");
+		upgrade_firerate_next_uilabel.text = "LV." + (player_data.hd.upgrade_firerate[player_data.cur_tank_id] + 1).ToString() + "  +" + (this.tank_born.tank_con.data_con.main_gun_firerate * 0.05f * (player_data.hd.upgrade_firerate[player_data.cur_tank_id] + 1)).ToString("f1");
+		upgrade_firerate_coin_uilabel.text = (this.player_data.tank_price[player_data.cur_tank_id] * 0.073f * (player_data.hd.upgrade_firerate[player_data.cur_tank_id] + 1)).ToString("f0");
 		if (player_data.hd.upgrade_firerate[player_data.cur_tank_id] >= 10)
 		{
 			upgrade_firerate_root.SetActive(false);

@@ -70,7 +70,7 @@ public class sound_con : MonoBehaviour
         if (!(((Time.time - last_speak) < GetComponent<AudioSource>().clip.length)))
         {
             GetComponent<AudioSource>().clip=(sound_in[UnityEngine.Random.Range(0, sound_in.Length)]);
-            GetComponent<AudioSource>().volume=((float)(config_ui.config.sound));
+            GetComponent<AudioSource>().volume=config_ui.config.sound;
             GetComponent<AudioSource>().Play();
             last_speak = Time.time;
         }
