@@ -1260,12 +1260,12 @@ public class main_ui : MonoBehaviour
 	public virtual void play_no_sound()
 	{
 		// Volume comes from the sound setting in config_ui, played at the main camera.
-		AudioSource.PlayClipAtPoint(error_audio, Camera.main.transform.position, (float)config_ui.config.sound);
+		AudioSource.PlayClipAtPoint(error_audio, Camera.main.transform.position, config_ui.config.sound);
 	}
 
 	public virtual void play_add_sound()
 	{
-		AudioSource.PlayClipAtPoint(coin_audio, Camera.main.transform.position, (float)config_ui.config.sound);
+		AudioSource.PlayClipAtPoint(coin_audio, Camera.main.transform.position, config_ui.config.sound);
 	}
 
 	public virtual void ui_change_name()
