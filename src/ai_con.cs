@@ -41,7 +41,7 @@ public class ai_con : MonoBehaviour {
 			if (target) {
 				// A target whose tag changed, for example after being destroyed, is dropped and
 				// the tank stops.
-				if (!(target.tag == enemy_tag)) {
+				if (target.tag != enemy_tag) {
 					target = null;
 					action = 0;
 					return;
@@ -98,12 +98,12 @@ public class ai_con : MonoBehaviour {
 	public virtual void find_enemy () {
 		target_dis = 999999;
 		all_target = GameObject.FindGameObjectsWithTag(enemy_tag);
-		foreach (GameObject data0 in all_target) {
-			float dis = Vector3.Distance(transform.position, data0.transform.position);
+		foreach (GameObject candidate in all_target) {
+			float dis = Vector3.Distance(transform.position, candidate.transform.position);
 			// Keeps the nearest active enemy inside view range; target is left unchanged if none
 			// qualifies.
-			if (!(dis >= target_dis) && !(dis >= view_range) && data0.activeSelf) {
-				target = data0;
+			if (dis < target_dis && dis < view_range && candidate.activeSelf) {
+				target = candidate;
 				target_dis = dis;
 			}
 		}
@@ -112,7 +112,7 @@ public class ai_con : MonoBehaviour {
 	public virtual IEnumerator check_stuck () {
 		// Stuck means moved under 0.1 since the previous check while an action that should move is
 		// running.
-		if (Vector3.Distance(transform.position, last_check_pos) < 0.1f && !(action == 0) && !(action == 2)) {
+		if (Vector3.Distance(transform.position, last_check_pos) < 0.1f && action != 0 && action != 2) {
 			stuck_count++;
 			// Six stuck checks in a row start a get-out: reverse toward a sideways point for 1.5
 			// s, then drive forward for 2 s.
@@ -178,13 +178,13 @@ public class ai_con : MonoBehaviour {
 	}
 	
 	public virtual bool check_can_attack () {
-		bool flag = false;
+		bool can_attack = false;
 		if (target) {
 			if (tank_con.aimed_obj) {
 				// Fires only when the aim ray hits some part of the target; otherwise it closes in
 				// to get a clear line.
 				if (tank_con.aimed_obj.transform.root == target.transform) {
-					flag = true;
+					can_attack = true;
 				}
 				else if (!in_get_out) {
 					action = 1;
@@ -194,7 +194,7 @@ public class ai_con : MonoBehaviour {
 				action = 1;
 			}
 		}
-		return flag;
+		return can_attack;
 	}
 	
 	public virtual void ai_get_damage () {
@@ -219,36 +219,36 @@ public class ai_con : MonoBehaviour {
 	}
 	
 	public virtual void count_random_run () {
-		float flag;
+		float side;
 		if (UnityEngine.Random.value > 0.5f) {
-			flag = 1f;
+			side = 1f;
 		}
 		else {
-			flag = -1f;
+			side = -1f;
 		}
 		if (target && target_dis > 50f) {
 			// With a target beyond 50, the point is at the midpoint between the tanks, pushed sideways
 			// by 20-70% of the distance, e.g. 100 away gives 20 to 70.
-			way_pos = ((transform.position + target.transform.position) / 2f) + (transform.right * flag * UnityEngine.Random.Range(target_dis * 0.2f, target_dis * 0.7f));
+			way_pos = ((transform.position + target.transform.position) / 2f) + (transform.right * side * UnityEngine.Random.Range(target_dis * 0.2f, target_dis * 0.7f));
 		}
 		else {
-			way_pos = transform.position + (transform.right * flag * UnityEngine.Random.Range(25.2f, 60.2f));
+			way_pos = transform.position + (transform.right * side * UnityEngine.Random.Range(25.2f, 60.2f));
 		}
 	}
 	
 	public virtual bool should_re_pose () {
-		bool flag = false;
+		bool re_pose = false;
 		if (target) {
 			float dot = Vector3.Dot(transform.forward, (target.transform.position - transform.position).normalized);
 			// Below 0.9 the target is more than about 26 degrees off the hull's forward axis.
 			if (dot < 0.9f) {
-				flag = true;
+				re_pose = true;
 			}
 			else {
-				flag = false;
+				re_pose = false;
 			}
 		}
-		return flag;
+		return re_pose;
 	}
 	
 	public virtual void Main () {

@@ -23,9 +23,9 @@ public class event_con : MonoBehaviour {
 	/// in PlayerPrefs marks it as already collected.
 	/// </summary>
 	public  virtual void event_refresh_reward(){
-		int iapkey = player_data.hd.total_charged;
+		int total_charged = player_data.hd.total_charged;
 		for(int i=0;i<event_collect.Length;i++)
-		if(event_collect[i].charge_need <= iapkey)
+		if(event_collect[i].charge_need <= total_charged)
 		if(PlayerPrefs.GetInt("event_reward"+i) !=0 ){
 			event_collect[i].collect_button.SetActive(false);
 			event_collect[i].collect_state_uilabel.text = "COLLECTED";
@@ -37,7 +37,7 @@ public class event_con : MonoBehaviour {
 					event_collect[i].collect_state_uilabel.text = "NOT AVAILABEL";
 				}
 		// The label shows total_charged followed by a dollar sign, e.g. 12 becomes "12 $".
-		charged_amount_uilabel.text = iapkey +" $";
+		charged_amount_uilabel.text = total_charged +" $";
 	}
 
 	/// <summary>

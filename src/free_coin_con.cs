@@ -31,17 +31,17 @@ public class free_coin_con : MonoBehaviour {
 	public virtual void check_time() {
 		
 		System.TimeSpan timegap = System.DateTime.Now - System.DateTime.Parse(PlayerPrefs.GetString("freetime"));
-		int nextmusti = PlayerPrefs.GetInt("nextmulti");
+		int nextmulti = PlayerPrefs.GetInt("nextmulti");
 		// The wait grows with the square of nextmulti: 0 gives 35 s, 1 gives 50 s, 2 gives 95 s, 3
 		// gives 170 s.
-		int timetonext = (int)(35 + nextmusti * nextmusti * 15 - timegap.TotalSeconds); 
+		int timetonext = (int)(35 + nextmulti * nextmulti * 15 - timegap.TotalSeconds); 
 		
 		// The label is clamped at zero, while the unclamped expression below decides availability.
 		if(timetonext < 0)timetonext = 0;
 		next_time_uilabel.text = "FREE COINS IN:" + timetonext + " s";
 		// Free coins are offered only when the wait has elapsed and an interstitial is loaded;
 		// with no ad ready, neither the button nor the countdown shows.
-		if(35 + nextmusti * nextmusti * 15 - timegap.TotalSeconds <= 0){
+		if(35 + nextmulti * nextmulti * 15 - timegap.TotalSeconds <= 0){
 		
 		if(check_ad_ready()){
 			free_coin_button.SetActive(true);
@@ -71,9 +71,9 @@ public class free_coin_con : MonoBehaviour {
 		// The grant is a fixed 65 coins, sent to any ui_add_coin receiver on this object.
 		gameObject.SendMessage("ui_add_coin",65,SendMessageOptions.DontRequireReceiver);
 		
-		int nextmusti = PlayerPrefs.GetInt("nextmulti");
-		nextmusti ++;
-		PlayerPrefs.SetInt("nextmulti",nextmusti);
+		int nextmulti = PlayerPrefs.GetInt("nextmulti");
+		nextmulti ++;
+		PlayerPrefs.SetInt("nextmulti",nextmulti);
 		
 		// Resetting setmultitime restarts the 90-minute window that clears the multiplier.
 		PlayerPrefs.SetString("setmultitime",System.DateTime.Now.ToString());
@@ -96,10 +96,7 @@ public class free_coin_con : MonoBehaviour {
 
 	public virtual bool check_ad_ready(){
 		
-		bool result;
-		
-		result = Prime31.AdMobAndroid.isInterstitialReady();
-		return result;
+		return Prime31.AdMobAndroid.isInterstitialReady();
 	}
 
 	public virtual void Main () {

@@ -152,22 +152,20 @@ public class game_manager : MonoBehaviour {
 	}
 
 	public virtual int get_survior_enemy_type(){
-		int num;
 		// Enemy type is picked from up to three below a level-based cap, clamped to 0–16; survival
 		// wave 5 gives cap 7, so types 4–6.
-		num = (int) (17.1f* survior_wave/11.1f);
-		num = Random.Range(num - 3,num);
-		num = Mathf.Clamp(num,0,16);
-		return num;
+		int type = (int) (17.1f* survior_wave/11.1f);
+		type = Random.Range(type - 3,type);
+		type = Mathf.Clamp(type,0,16);
+		return type;
 	}
 
 	public virtual int get_enemy_type(){
-		int num;
 		// Mission index 24 gives cap 8, so types 5–7; early missions clamp to 0.
-		num = (int) (17.1f* (player_data.cur_stage * 12 + player_data.cur_mission)/48.1f);
-		num = Random.Range(num - 3,num);
-		num = Mathf.Clamp(num,0,16);
-		return num;
+		int type = (int) (17.1f* (player_data.cur_stage * 12 + player_data.cur_mission)/48.1f);
+		type = Random.Range(type - 3,type);
+		type = Mathf.Clamp(type,0,16);
+		return type;
 	}
 	
 	public virtual IEnumerator  enemy_dead(int pow) {

@@ -347,11 +347,11 @@ public class main_ui : MonoBehaviour
 		yield return new WaitForSeconds(0.1f);
 		// Finds the list position of the last used tank so next and previous browse from it. If
 		// the tank is not in id_list, list_tank_id keeps its earlier value.
-		for (int num = 0; num < this.player_data.id_list.Length; num++)
+		for (int i = 0; i < this.player_data.id_list.Length; i++)
 		{
-			if (this.player_data.id_list[num] == player_data.hd.last_used_tank)
+			if (this.player_data.id_list[i] == player_data.hd.last_used_tank)
 			{
-				player_data.list_tank_id = num;
+				player_data.list_tank_id = i;
 				break;
 			}
 		}
@@ -410,12 +410,12 @@ public class main_ui : MonoBehaviour
 	public virtual void start_refresh()
 	{
 		refresh_ui();
-		for (int num = 0; num < stage_com_uilabel.Length; num++)
+		for (int i = 0; i < stage_com_uilabel.Length; i++)
 		{
 			// Each stage holds 12 missions. Progress in a stage is the clamped count of missions
 			// done in it. With mission = 18, stage 0 shows 100 % and stage 1 shows 6/12, which is
 			// 50 %. Dividing by 11.99999 keeps a full stage rounding to "100".
-			stage_com_uilabel[num].text = (Mathf.Clamp(player_data.hd.mission - num * 12, 0, 12) / 11.99999f * 100).ToString("f0") + " %";
+			stage_com_uilabel[i].text = (Mathf.Clamp(player_data.hd.mission - i * 12, 0, 12) / 11.99999f * 100).ToString("f0") + " %";
 		}
 		refresh_mission();
 		if (player_data.hd.gift == 0 && player_data.hd.mission >= 4)
@@ -437,56 +437,56 @@ public class main_ui : MonoBehaviour
 	public virtual void refresh_mission()
 	{
 		stage_name_uilabel.text = "STAGE - " + (player_data.cur_stage + 1).ToString();
-		for (int num = 0; num < mission_lock.Length; num++)
+		for (int i = 0; i < mission_lock.Length; i++)
 		{
 			// Mission count relative to the selected stage: indices below it are completed, the
 			// index equal to it is the next playable one, and higher ones stay locked. With
 			// mission = 14 and stage 1, missions 0 and 1 show completed and mission 2 is open.
-			if (player_data.hd.mission - player_data.cur_stage * 12 > num)
+			if (player_data.hd.mission - player_data.cur_stage * 12 > i)
 			{
-				mission_lock[num].SetActive(false);
-				mission_com[num].SetActive(true);
+				mission_lock[i].SetActive(false);
+				mission_com[i].SetActive(true);
 			}
-			else if (player_data.hd.mission - player_data.cur_stage * 12 == num)
+			else if (player_data.hd.mission - player_data.cur_stage * 12 == i)
 			{
-				mission_lock[num].SetActive(false);
-				mission_com[num].SetActive(false);
+				mission_lock[i].SetActive(false);
+				mission_com[i].SetActive(false);
 			}
 			else
 			{
-				mission_lock[num].SetActive(true);
-				mission_com[num].SetActive(false);
+				mission_lock[i].SetActive(true);
+				mission_com[i].SetActive(false);
 			}
 		}
 	}
 
 	public virtual void refresh_survivor_time()
 	{
-		int num = 0;
+		int survival_seconds_left = 0;
 		if (player_data.hd.survivor_mode_time[player_data.cur_tank_id].Length > 2)
 		{
 			// The survival cooldown lasts 86400 s (24 h) from the stored time for this tank. A
 			// stored string of two characters or fewer, such as the empty string a reset writes,
 			// counts as no cooldown. Parsing DateTime.Now back from text drops the sub-second
 			// part, so the difference is in whole seconds.
-			TimeSpan val = DateTime.Parse(player_data.hd.survivor_mode_time[player_data.cur_tank_id]).AddSeconds(86400.0) - DateTime.Parse(DateTime.Now.ToString());
-			num = (int)val.TotalSeconds;
+			TimeSpan survival_left = DateTime.Parse(player_data.hd.survivor_mode_time[player_data.cur_tank_id]).AddSeconds(86400.0) - DateTime.Parse(DateTime.Now.ToString());
+			survival_seconds_left = (int)survival_left.TotalSeconds;
 		}
-		int num2 = 0;
-		int num3 = 0;
-		int num4 = 0;
-		if (num > 0)
+		int hours = 0;
+		int minutes = 0;
+		int seconds = 0;
+		if (survival_seconds_left > 0)
 		{
 			// Splits the remaining seconds into h:m:s with no zero padding. For example 3725 s
 			// shows "1:2:5".
-			num2 = num / 3600;
-			num3 = (num - num2 * 3600) / 60;
-			num4 = num - num2 * 3600 - num3 * 60;
+			hours = survival_seconds_left / 3600;
+			minutes = (survival_seconds_left - hours * 3600) / 60;
+			seconds = survival_seconds_left - hours * 3600 - minutes * 60;
 		}
-		survivor_time_uilabel.text = num2.ToString() + ":" + num3.ToString() + ":" + num4;
+		survivor_time_uilabel.text = hours.ToString() + ":" + minutes.ToString() + ":" + seconds;
 		// A cooldown at zero or below, or a missing one, shows the start button instead of the
 		// timer.
-		if (num <= 0)
+		if (survival_seconds_left <= 0)
 		{
 			survivor_start_button.SetActive(true);
 			survivor_time_uilabel.gameObject.SetActive(false);
@@ -496,26 +496,26 @@ public class main_ui : MonoBehaviour
 			survivor_start_button.SetActive(false);
 			survivor_time_uilabel.gameObject.SetActive(true);
 		}
-		int num5 = 0;
+		int boss_seconds_left = 0;
 		if (player_data.hd.boss_mode_time.Length > 2)
 		{
 			// The boss cooldown lasts 43200 s (12 h) and is shared by all tanks, unlike the
 			// per-tank survival time. The same rule applies: a short or empty string means the
 			// mode is ready.
-			TimeSpan val3 = DateTime.Parse(player_data.hd.boss_mode_time).AddSeconds(43200.0) - DateTime.Parse(DateTime.Now.ToString());
-			num5 = (int)val3.TotalSeconds;
+			TimeSpan boss_left = DateTime.Parse(player_data.hd.boss_mode_time).AddSeconds(43200.0) - DateTime.Parse(DateTime.Now.ToString());
+			boss_seconds_left = (int)boss_left.TotalSeconds;
 		}
-		int num6 = 0;
-		int num7 = 0;
-		int num8 = 0;
-		if (num5 > 0)
+		hours = 0;
+		minutes = 0;
+		seconds = 0;
+		if (boss_seconds_left > 0)
 		{
-			num6 = num5 / 3600;
-			num7 = (num5 - num6 * 3600) / 60;
-			num8 = num5 - num6 * 3600 - num7 * 60;
+			hours = boss_seconds_left / 3600;
+			minutes = (boss_seconds_left - hours * 3600) / 60;
+			seconds = boss_seconds_left - hours * 3600 - minutes * 60;
 		}
-		boss_mode_time_uilabel.text = num6.ToString() + ":" + num7.ToString() + ":" + num8;
-		if (num5 <= 0)
+		boss_mode_time_uilabel.text = hours.ToString() + ":" + minutes.ToString() + ":" + seconds;
+		if (boss_seconds_left <= 0)
 		{
 			boss_mode_go_button.SetActive(true);
 			boss_mode_time_uilabel.gameObject.SetActive(false);

@@ -83,8 +83,7 @@ public class reward_con : MonoBehaviour {
 	}
 
 	public virtual void refresh_charge_reward_state () {
-		bool avaliable_to_collect;
-		avaliable_to_collect = false;
+		bool available_to_collect = false;
 
 		for (int i=0; i < this.player_data.charge_reward_info.Length; i++) {
 			// hd.charge_reward_state must be at least as long as charge_reward_info, or this
@@ -98,12 +97,12 @@ public class reward_con : MonoBehaviour {
 				player_data.hd.charge_reward_state[i] = 0;
 
 			}
-			if (player_data.hd.charge_reward_state[i] == 1) avaliable_to_collect = true;
+			if (player_data.hd.charge_reward_state[i] == 1) available_to_collect = true;
 		}
 
 		refresh_charge_reward_button();
 		
-		if (avaliable_to_collect){
+		if (available_to_collect){
 			charge_availabel_mark_01.SetActive(true);
 			charge_availabel_mark_02.SetActive(true);
 		} else {
@@ -117,8 +116,7 @@ public class reward_con : MonoBehaviour {
 
 
 	public virtual void refresh_quest_reward_state () {
-		bool avaliable_to_collect;
-		avaliable_to_collect = false;
+		bool available_to_collect = false;
 
 		// hd.quest_reward_state must have an entry for every quest reward; an unknown quest_type
 		// leaves its state as stored.
@@ -182,12 +180,12 @@ public class reward_con : MonoBehaviour {
 
 				}
 			}
-			if (player_data.hd.quest_reward_state[i] == 1) avaliable_to_collect = true;
+			if (player_data.hd.quest_reward_state[i] == 1) available_to_collect = true;
 		}
 
 		refresh_quest_reward_button();
 
-		if (avaliable_to_collect){
+		if (available_to_collect){
 			quest_available_mark.SetActive(true);
 		} else {
 			quest_available_mark.SetActive(false);

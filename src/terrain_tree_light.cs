@@ -30,18 +30,17 @@ public class terrain_tree_light : MonoBehaviour
     {
         for (id = 0; id < tree_instance.Length; id++)
         {
-            Vector3 _normal = terrain_data.GetInterpolatedNormal(tree_instance[id].position.x, tree_instance[id].position.z);
+            Vector3 normal = terrain_data.GetInterpolatedNormal(tree_instance[id].position.x, tree_instance[id].position.z);
 
-            float _temp;
             // Lighting is the terrain normal against the reversed light direction, clamped to
             // 0..1.
-            _temp = Vector3.Dot(_normal, -light_dir);
-            _temp = Mathf.Clamp(_temp, 0f, 1f);
+            float brightness = Vector3.Dot(normal, -light_dir);
+            brightness = Mathf.Clamp(brightness, 0f, 1f);
             // Maps 0..1 brightness to 0.49..1.19, so trees in shade never go fully dark.
-            _temp = (_temp + 0.7f) * 0.7f;
+            brightness = (brightness + 0.7f) * 0.7f;
 
             // Each channel varies by up to 5% so trees do not look uniform.
-            tree_instance[id].color = new Color((Random.value * 0.05f + 0.95f) * _temp, (Random.value * 0.05f + 0.95f) * _temp, (Random.value * 0.05f + 0.95f) * _temp, _temp);
+            tree_instance[id].color = new Color((Random.value * 0.05f + 0.95f) * brightness, (Random.value * 0.05f + 0.95f) * brightness, (Random.value * 0.05f + 0.95f) * brightness, brightness);
         }
 
         terrain_data.treeInstances = tree_instance;
