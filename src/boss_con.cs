@@ -16,24 +16,22 @@ public class boss_con : MonoBehaviour {
 		org_pos = transform.position;
 		random_pos = transform.position;
 		for (int i = 0; i < turret.Length; i++) {
-			data_con data1 = null;
 			t_pos[i] = turret[i].transform.localPosition;
 			// Turrets are unparented and instead placed each frame from their stored local
 			// offsets.
 			turret[i].transform.parent = null;
-			data1 = turret[i].GetComponent<data_con>();
+			data_con turret_data = turret[i].GetComponent<data_con>();
 			// HP and damage grow 45% per boss level, e.g. level 2 gives 600 x 2.1025 = 1261.5 HP.
-			data1.core_max_hp = 600 * Mathf.Pow(1.45f, player_data.hd.boss_mode_cur_lv);
-			data1.main_gun_damage = 70 * Mathf.Pow(1.45f, player_data.hd.boss_mode_cur_lv);
+			turret_data.core_max_hp = 600 * Mathf.Pow(1.45f, player_data.hd.boss_mode_cur_lv);
+			turret_data.main_gun_damage = 70 * Mathf.Pow(1.45f, player_data.hd.boss_mode_cur_lv);
 		}
 	}
 	
 	public virtual void Update () {
 		// Adds a small cosine bob to the height each frame.
-		float temp_y = transform.position.y + (Mathf.Cos(Time.time) * Time.deltaTime);
-		Vector3 temp_p_y = transform.position;
-		temp_p_y.y = temp_y;
-		transform.position = temp_p_y;
+		Vector3 pos = transform.position;
+		pos.y += Mathf.Cos(Time.time) * Time.deltaTime;
+		transform.position = pos;
 		// Drifts slowly toward random_pos, covering 10% of the remaining gap per second.
 		transform.position = Vector3.Lerp(transform.position, random_pos, Time.deltaTime * 0.1f);
 		for (int j = 0; j < turret.Length; j++) {
@@ -42,7 +40,7 @@ public class boss_con : MonoBehaviour {
 	}
 	
 	public virtual void change_pos () {
-		if (!(Time.time > next_change)) {
+		if (Time.time <= next_change) {
 			return;
 		}
 		next_change = Time.time + UnityEngine.Random.Range(3.1f, 7.3f);

@@ -49,8 +49,7 @@ public class cam_con : MonoBehaviour
 		tank_con.tag = "Player";
 		tank_con.ray_layer = myLayerMask;
 		tank_con.mark_con = mark_con;
-		state_con state_con = null;
-		state_con = tank_con.transform.GetComponent<state_con>();
+		state_con state_con = tank_con.transform.GetComponent<state_con>();
 		state_con.is_player = true;
 		// Starts the camera 15 units behind, 13 to the right and 5 above the tank, then faces the
 		// point "height" above it so the first LateUpdate orbits from there.

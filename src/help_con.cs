@@ -29,8 +29,7 @@ public class help_con : MonoBehaviour
         yield return new WaitForSeconds(.1f);
         player_ui.SetActive(false);
         yield return new WaitForSeconds(.1f);
-        config_ui config_ui = null;
-        config_ui = (FindObjectOfType(typeof(config_ui)) as config_ui);
+        config_ui config_ui = FindObjectOfType<config_ui>();
         config_ui.config.control_style = 0;
         config_ui.need_update = true;
         PlayerPrefs.SetInt("help", 1);

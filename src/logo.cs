@@ -1,14 +1,6 @@
 [System.Serializable]
 public class logo : UnityEngine.MonoBehaviour
 {
-    #region Constructors
-
-    public logo() { }
-
-    #endregion Constructors
-
-    #region Methods
-
     public virtual System.Collections.IEnumerator Start()
     {
         yield return new UnityEngine.WaitForSeconds(2f);
@@ -30,6 +22,4 @@ public class logo : UnityEngine.MonoBehaviour
     public virtual void Main()
     {
     }
-
-    #endregion Methods
 }

@@ -98,8 +98,7 @@ show_player_state();
 /// scaled by aspect.
 /// </summary>
 public virtual Vector3 get_screen_pos (Vector3 pos_in){
-var pos_temp=new Vector3();
-pos_temp=Camera.main.WorldToScreenPoint (pos_in);
+Vector3 pos_temp=Camera.main.WorldToScreenPoint (pos_in);
 // Screen.width/2 is integer division; on 1920x1080 a right-edge point gives
 // (1920-960)/960*400*1920/1080, about 711.
 pos_temp.x=(pos_temp.x-Screen.width/2)/(Screen.width/2)*400*Screen.width/Screen.height;
@@ -175,11 +174,10 @@ armor_a.value=cam_con.tank_con.state_con.ass_armor_hp/cam_con.tank_con.data_con.
 armor_t.value=cam_con.tank_con.state_con.turret_armor_hp/cam_con.tank_con.data_con.turret_armor_max_hp;
 armor_core.value=cam_con.tank_con.state_con.core_hp/cam_con.tank_con.data_con.core_max_hp;
 hp_uilabel.text=cam_con.tank_con.state_con.core_hp.ToString("f0")+"/"+cam_con.tank_con.data_con.core_max_hp.ToString("f0");
-float temp = 0; 
 // Directions are flattened to the ground plane so camera pitch does not affect the hull angle.
 Vector3 cam_flat = new Vector3(cam_con.transform.forward.x,0,cam_con.transform.forward.z);
 Vector3 tank_flat = new Vector3(cam_con.tank_con.transform.forward.x,0,cam_con.tank_con.transform.forward.z);
-    temp = Vector3.Angle(cam_flat, tank_flat);
+    float temp = Vector3.Angle(cam_flat, tank_flat);
 // Vector3.Angle is unsigned; the dot with camera right picks the side, giving 360-angle when the
 // hull faces right of view.
 if (Vector3.Dot (cam_con.transform.right,  cam_con.tank_con.transform.forward) > 0)
@@ -203,8 +201,7 @@ aim_part_all.SetActive (false);
 // Only parts whose root object is tagged enemy show the panel; allies and scenery keep it hidden.
 if(cam_con.aimed_obj&&cam_con.aimed_obj.transform.root.tag=="enemy"){
 aim_part_all.SetActive (true);
-var n=null as state_con;
-n=cam_con.aimed_obj.transform.root.GetComponent<state_con>();
+state_con n=cam_con.aimed_obj.transform.root.GetComponent<state_con>();
 if(cam_con.aimed_obj.tag=="armor_f"){
 aim_part_uilabel.text="FRONT";
 aim_part_hp_uilabel.text=n.front_armor_hp.ToString("f0")+"/"+n.data_con.front_armor_max_hp.ToString("f0");
@@ -302,8 +299,7 @@ in_reloading=false;
 /// </summary>
 public virtual IEnumerator  show_hp_lose (int hp){
 hp_lose_uilabel.text="-"+hp.ToString();
-var new_hp_lose=null as GameObject;
-new_hp_lose =  (GameObject)Instantiate (hp_lose_org, hp_lose_org.transform.position, hp_lose_org.transform.rotation);
+GameObject new_hp_lose =  (GameObject)Instantiate (hp_lose_org, hp_lose_org.transform.position, hp_lose_org.transform.rotation);
 new_hp_lose.transform.parent=hp_lose_org.transform.parent;
 new_hp_lose.transform.localScale=hp_lose_org.transform.localScale;
 new_hp_lose.transform.localPosition=hp_lose_org.transform.localPosition;

@@ -65,34 +65,34 @@ public class meldano : MonoBehaviour
         StartCoroutine_Auto(mark_lunch());
         uicamera = UnityEngine.Object.FindObjectOfType<UICamera>();
         ad_tex = null;
-        if ((Application.platform == RuntimePlatform.Android))
+        if (Application.platform == RuntimePlatform.Android)
         {
             game_platform = "android";
         }
-        else if ((Application.platform == RuntimePlatform.IPhonePlayer))
+        else if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
             game_platform = "ios";
         }
-        else if ((Application.platform == RuntimePlatform.WindowsEditor))
+        else if (Application.platform == RuntimePlatform.WindowsEditor)
         {
             game_platform = "android";
         }
-        else if ((Application.platform == RuntimePlatform.WindowsPlayer))
+        else if (Application.platform == RuntimePlatform.WindowsPlayer)
         {
             game_platform = "android";
         }
-        if (((showed_ad_id == null)))
+        if (showed_ad_id == null)
         {
             showed_ad_id = new int[1];
             showed_ad_id[0] = 99;
         }
-        if (((showed_ad_id != null)))
+        if (showed_ad_id != null)
         {
             showed_ad_id_watch = showed_ad_id;
         }
-        if (((ad_info_cache != null)))
+        if (ad_info_cache != null)
         {
-            if (((ad_info_cache.ad_info.Length > 0)))
+            if (ad_info_cache.ad_info.Length > 0)
             {
                 ad_info_cache_watch = ad_info_cache;
                 get_next_show_ad_id();
@@ -111,20 +111,19 @@ public class meldano : MonoBehaviour
     }
     public void check_show_ad()
     {
-        float a;
-        a = 200f;
-        if (((ad_info_cache != null)))
+        float time_space = 200f;
+        if (ad_info_cache != null)
         {
-            a = ad_info_cache.time_space;
+            time_space = ad_info_cache.time_space;
         }
-        if (((!((Time.time - start_time) > 3) && not_first_lunch)
-             || ((!not_first_lunch && !((Time.time - start_time) > 6)))))
+        if ((Time.time - start_time <= 3 && not_first_lunch)
+             || (!not_first_lunch && Time.time - start_time <= 6))
         {
-            if ((((Time.time - last_show_time) > a) || ((last_show_time == 0))))
+            if (Time.time - last_show_time > time_space || last_show_time == 0)
             {
-                if (((!showed && ad_tex && (ad_info_cache != null))))
+                if (!showed && ad_tex && ad_info_cache != null)
                 {
-                    if (((ad_tex.width >= 700)))
+                    if (ad_tex.width >= 700)
                     {
                         last_show_time = Time.time;
                         show_ad();
@@ -139,25 +138,21 @@ public class meldano : MonoBehaviour
     }
     public IEnumerator download_ad()
     {
-        WWWForm a;
-        a = null;
-        a = new WWWForm();
-        a.AddField("game_id", game_id);
-        a.AddField("platform", game_platform);
-        WWW b = null;
-        b = new WWW(meldano_url, a);
-        yield return b;
-        if (string.IsNullOrEmpty(b.error))
+        WWWForm form = new WWWForm();
+        form.AddField("game_id", game_id);
+        form.AddField("platform", game_platform);
+        WWW www = new WWW(meldano_url, form);
+        yield return www;
+        if (string.IsNullOrEmpty(www.error))
         {
-            print(b.text);
-            ad_all c = null;
-            c = JsonUtility.FromJson<ad_all>(b.text);
-            if (((((c != null)) && ((c.ad_info.Length > 0)))))
+            print(www.text);
+            ad_all ads = JsonUtility.FromJson<ad_all>(www.text);
+            if (ads != null && ads.ad_info.Length > 0)
             {
-                ad_info_cache_watch = c;
-                ad_info_cache = c;
+                ad_info_cache_watch = ads;
+                ad_info_cache = ads;
                 get_next_show_ad_id();
-                tex_cache=(new Texture2D[ad_info_cache.ad_info.Length]);
+                tex_cache=new Texture2D[ad_info_cache.ad_info.Length];
                 StartCoroutine_Auto(download_ad_tex());
             }
         }
@@ -165,71 +160,64 @@ public class meldano : MonoBehaviour
     public void get_next_show_ad_id()
     {
         cur_ad_id = 99;
-        float a;
-        a = UnityEngine.Random.value;
-        if (((ad_info_cache != null)))
+        float rand = UnityEngine.Random.value;
+        if (ad_info_cache != null)
         {
-            float x;
-            x = 0f;
-            float y;
-            y = 0f;
-            if ((last_show_time == 0))
+            float total_weight = 0f;
+            float weight_sum = 0f;
+            if (last_show_time == 0)
             {
-                int z;
-                for (z = 0; (z < ad_info_cache.ad_info.Length); ++z)
+                for (int i = 0; i < ad_info_cache.ad_info.Length; ++i)
                 {
-                    x = (x + ad_info_cache.ad_info[z].weight);
+                    total_weight += ad_info_cache.ad_info[i].weight;
                 }
-                int aa;
-                for (aa = 0; (aa < ad_info_cache.ad_info.Length); ++aa)
+                for (int i = 0; i < ad_info_cache.ad_info.Length; ++i)
                 {
-                    y = (y + ad_info_cache.ad_info[aa].weight);
-                    if (!((a > (y / x))) && !(RuntimeServices.op_Member(aa, showed_ad_id)))
+                    weight_sum += ad_info_cache.ad_info[i].weight;
+                    if (!(rand > weight_sum / total_weight) && !RuntimeServices.op_Member(i, showed_ad_id))
                     {
-                        cur_ad_id = aa;
+                        cur_ad_id = i;
                         break;
                     }
                 }
-                if ((cur_ad_id == 99))
+                if (cur_ad_id == 99)
                 {
                     cur_ad_id = UnityEngine.Random.Range(0, ad_info_cache.ad_info.Length);
                 }
             }
             else
             {
-                int ab;
-                for (ab = 0; (ab < ad_info_cache.ad_info.Length); ++ab)
+                for (int i = 0; i < ad_info_cache.ad_info.Length; ++i)
                 {
-                    if (((ad_info_cache.ad_info[ab].only_first == 0)))
+                    if (ad_info_cache.ad_info[i].only_first == 0)
                     {
-                        x = (x + ad_info_cache.ad_info[ab].weight);
+                        total_weight += ad_info_cache.ad_info[i].weight;
                     }
                 }
-                int ac;
-                for (ac = 0; (ac < ad_info_cache.ad_info.Length); ++ac)
+                for (int i = 0; i < ad_info_cache.ad_info.Length; ++i)
                 {
-                    if (((ad_info_cache.ad_info[ac].only_first == 0)))
+                    if (ad_info_cache.ad_info[i].only_first == 0)
                     {
-                        y = (y + ad_info_cache.ad_info[ac].weight);
-                        if (!((a > (y / x))) && !(RuntimeServices.op_Member(ac, showed_ad_id)))
+                        weight_sum += ad_info_cache.ad_info[i].weight;
+                        if (!(rand > weight_sum / total_weight) && !RuntimeServices.op_Member(i, showed_ad_id))
                         {
-                            cur_ad_id = ac;
+                            cur_ad_id = i;
                             break;
                         }
                     }
                 }
-                if ((cur_ad_id == 99))
+                if (cur_ad_id == 99)
                 {
                     cur_ad_id = UnityEngine.Random.Range(0, ad_info_cache.ad_info.Length);
-                    if (((ad_info_cache.ad_info[cur_ad_id].only_first == 1)))
+                    if (ad_info_cache.ad_info[cur_ad_id].only_first == 1)
                     {
                         cur_ad_id = UnityEngine.Random.Range(0, ad_info_cache.ad_info.Length);
                     }
-                    if (((ad_info_cache.ad_info[cur_ad_id].only_first == 1)))
+                    if (ad_info_cache.ad_info[cur_ad_id].only_first == 1)
                     {
                         cur_ad_id = UnityEngine.Random.Range(0, ad_info_cache.ad_info.Length);
                     }
-                    if (((ad_info_cache.ad_info[cur_ad_id].only_first == 1)))
+                    if (ad_info_cache.ad_info[cur_ad_id].only_first == 1)
                     {
                         cur_ad_id = UnityEngine.Random.Range(0, ad_info_cache.ad_info.Length);
                     }
@@ -239,16 +227,14 @@ public class meldano : MonoBehaviour
     }
     public IEnumerator download_ad_tex()
     {
-        if (((ad_info_cache.ad_info != null)&& !tex_cache[cur_ad_id])){
-            WWW a;
-            a = null;
-            a = new WWW(ad_info_cache.ad_info[cur_ad_id].pic);
-            yield return a;
-            Texture2D tex = a.texture;
-            if (((string.IsNullOrEmpty(a.error) && tex) 
-                && (tex.width > 760))){
+        if (ad_info_cache.ad_info != null && !tex_cache[cur_ad_id]){
+            WWW www = new WWW(ad_info_cache.ad_info[cur_ad_id].pic);
+            yield return www;
+            Texture2D tex = www.texture;
+            if (string.IsNullOrEmpty(www.error) && tex
+                && tex.width > 760){
                     ad_tex = tex;
-                    tex_cache[cur_ad_id]=(ad_tex);
+                    tex_cache[cur_ad_id]=ad_tex;
             }
         }else if (tex_cache[cur_ad_id])
         {
@@ -261,19 +247,18 @@ public class meldano : MonoBehaviour
         ad_plane.GetComponent<Renderer>().material.mainTexture=ad_tex;
         if (uicamera)
         {
-            uicamera.enabled=(false);
+            uicamera.enabled=false;
         }
         ad_plane.SetActive(true);
         in_show = true;
         showed = true;
-        if (!(RuntimeServices.op_Member(cur_ad_id, showed_ad_id)))
+        if (!RuntimeServices.op_Member(cur_ad_id, showed_ad_id))
         {
-            UnityScript.Lang.Array a = null;
-            a = new UnityScript.Lang.Array(showed_ad_id);
-            a.Add(cur_ad_id);
-            showed_ad_id=a.ToBuiltin(typeof(int)) as int[];
+            UnityScript.Lang.Array shown = new UnityScript.Lang.Array(showed_ad_id);
+            shown.Add(cur_ad_id);
+            showed_ad_id=shown.ToBuiltin(typeof(int)) as int[];
         }
-        ad_info_cache.ad_info[cur_ad_id].showed_time=((ad_info_cache.ad_info[cur_ad_id].showed_time + 1));
+        ad_info_cache.ad_info[cur_ad_id].showed_time=ad_info_cache.ad_info[cur_ad_id].showed_time + 1;
     }
     public void open_ad()
     {
@@ -284,25 +269,24 @@ public class meldano : MonoBehaviour
     {
         if (uicamera)
         {
-            uicamera.enabled=(true);
+            uicamera.enabled=true;
         }
         in_show = false;
         ad_plane.SetActive(false);
     }
     public void Update()
     {
-        if (((in_show && Input.GetMouseButtonUp(0))))
+        if (in_show && Input.GetMouseButtonUp(0))
         {
-            UnityEngine.Ray a = GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
-            RaycastHit b;
-            b = default(RaycastHit);
-            if (Physics.Raycast(a, out b, 100))
+            Ray ray = GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
+            RaycastHit hit;
+            if (Physics.Raycast(ray, out hit, 100))
             {
-                if (((b.collider.gameObject == ad_plane)))
+                if (hit.collider.gameObject == ad_plane)
                 {
                     open_ad();
                 }
-                else if (((b.collider.gameObject == close_button)))
+                else if (hit.collider.gameObject == close_button)
                 {
                     close_ad();
                 }

@@ -17,7 +17,7 @@ public class particle_con : MonoBehaviour
     }
     public void Start()
     {
-        UnityEngine.Object.Destroy((gameObject), life);
+        UnityEngine.Object.Destroy(gameObject, life);
         if (p_light)
         {
             StartCoroutine_Auto(turn_off_light());
@@ -30,17 +30,17 @@ public class particle_con : MonoBehaviour
     public IEnumerator turn_off_light()
     {
         yield return new WaitForSeconds(0.05f);
-        p_light.intensity=((p_light.intensity)*0.5f);
+        p_light.intensity*=0.5f;
         yield return new WaitForSeconds(0.05f);
-        p_light.intensity=((p_light.intensity)*0.5f);
+        p_light.intensity*=0.5f;
         yield return new WaitForSeconds(0.05f);
-        p_light.intensity=((p_light.intensity)*0.5f);
+        p_light.intensity*=0.5f;
         yield return new WaitForSeconds(0.05f);
         p_light.intensity=0f;
     }
     public IEnumerator turn_off_particle()
     {
-        yield return new WaitForSeconds((life - 3));
+        yield return new WaitForSeconds(life - 3);
         particle.Stop();
     }
 }

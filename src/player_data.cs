@@ -123,8 +123,7 @@ public class player_data : MonoBehaviour {
 
 	public virtual void read_data () {
 		
-		string str = null;
-		str = PlayerPrefs.GetString("data");
+		string str = PlayerPrefs.GetString("data");
 
 		// An empty or near-empty stored string counts as no save; the inspector defaults in
 		// player_data_hand become the starting data.
@@ -150,11 +149,8 @@ public class player_data : MonoBehaviour {
 	/// </summary>
 	public virtual void net_data_back(string str){
 
-		net_data_c net_data_hand; 
-
 		// parse
-		net_data_hand = new net_data_c();
-		net_data_hand = JsonConvert.DeserializeObject<net_data_c>(str);
+		net_data_c net_data_hand = JsonConvert.DeserializeObject<net_data_c>(str);
 		player_data_cache = JsonConvert.DeserializeObject<player_data_c>(net_data_hand.data ?? "");
 		player_name_cache = net_data_hand.name;
 
@@ -208,9 +204,7 @@ public class player_data : MonoBehaviour {
 	}
 
 	public virtual string get_str_data(){
-		string str;
-		str = JsonConvert.SerializeObject(hd);
-		return str;
+		return JsonConvert.SerializeObject(hd);
 
 
 	}

@@ -67,9 +67,9 @@ public class sound_con : MonoBehaviour
     }
     public void do_sound(AudioClip[] sound_in)
     {
-        if (!(((Time.time - last_speak) < GetComponent<AudioSource>().clip.length)))
+        if (!(Time.time - last_speak < GetComponent<AudioSource>().clip.length))
         {
-            GetComponent<AudioSource>().clip=(sound_in[UnityEngine.Random.Range(0, sound_in.Length)]);
+            GetComponent<AudioSource>().clip=sound_in[UnityEngine.Random.Range(0, sound_in.Length)];
             GetComponent<AudioSource>().volume=config_ui.config.sound;
             GetComponent<AudioSource>().Play();
             last_speak = Time.time;

@@ -68,11 +68,10 @@ public class state_con : MonoBehaviour {
 	public void check_state (){
 		// Falling below y = -20 counts as a fatal core hit.
 		if(transform.position.y < -20 ){
-			tank_damage_c temp = null;
-			temp = new tank_damage_c();
-			temp.damage = 9999999;
-			temp.pos_type = 5;
-			get_damage(temp);
+			tank_damage_c fall_damage = new tank_damage_c();
+			fall_damage.damage = 9999999;
+			fall_damage.pos_type = 5;
+			get_damage(fall_damage);
 		}
 		// flipped over
 		if(Vector3.Dot(transform.up , Vector3.up) < 0)

@@ -23,8 +23,7 @@ public class tank_born : MonoBehaviour {
 		// it.
 		if (tank_con) Destroy(tank_con.gameObject);
 		
-		GameObject org = null;
-		org = (GameObject)Instantiate(tank_all[id], this.transform.position, this.transform.rotation );
+		GameObject org = (GameObject)Instantiate(tank_all[id], this.transform.position, this.transform.rotation );
 		org.SetActive(true);
 		tank_con = org.GetComponent<tank_con>();
 		
@@ -43,9 +42,8 @@ public class tank_born : MonoBehaviour {
 
 	public virtual void born_help_player () {
 		
-		GameObject org = null;
 		// Always uses prefab 10.
-		org = (GameObject)Instantiate(tank_all[10], this.transform.position, this.transform.rotation );
+		GameObject org = (GameObject)Instantiate(tank_all[10], this.transform.position, this.transform.rotation );
 		org.SetActive(true);
 		tank_con = org.GetComponent<tank_con>();
 
@@ -59,14 +57,12 @@ public class tank_born : MonoBehaviour {
 		ai_org.enabled = false;
 
 		// change camera
-		cam_con cam_con_org;
-		cam_con_org = FindObjectOfType<cam_con>();
+		cam_con cam_con_org = FindObjectOfType<cam_con>();
 		cam_con_org.tank_con = tank_con;
 		cam_con_org.setup_player();
 
 		// change top down
-		battlefield_bianjie bj_org;
-		bj_org = FindObjectOfType<battlefield_bianjie>();
+		battlefield_bianjie bj_org = FindObjectOfType<battlefield_bianjie>();
 		// The top-down boundary follows whichever tank was spawned last for the player.
 		if (bj_org) bj_org.player = org.transform;
 
@@ -75,13 +71,9 @@ public class tank_born : MonoBehaviour {
 	public virtual void born_player () {
 		if (tank_con) Destroy(tank_con.gameObject);
 		
-		// get total data from data_con
-		data_con temp_data = null;
-
-		GameObject org = null;
 		// cur_tank_id indexes both tank_all and the upgrade arrays in hd, so they must share the
 		// same tank order.
-		org = (GameObject)Instantiate(tank_all[player_data.cur_tank_id], player_born_pos, this.transform.rotation );
+		GameObject org = (GameObject)Instantiate(tank_all[player_data.cur_tank_id], player_born_pos, this.transform.rotation );
 		org.SetActive(true);
 		tank_con = org.GetComponent<tank_con>();
 
@@ -93,13 +85,13 @@ public class tank_born : MonoBehaviour {
 		ai_org.enabled = false;
 		
 		// change camera
-		cam_con cam_con_org;
-		cam_con_org = FindObjectOfType<cam_con>();
+		cam_con cam_con_org = FindObjectOfType<cam_con>();
 
 		cam_con_org.tank_con = tank_con;
 		cam_con_org.setup_player();
 
-		temp_data = org.GetComponent<data_con>();
+		// get total data from data_con
+		data_con temp_data = org.GetComponent<data_con>();
 
 		if (player_data.hd != null) {
 			// Every upgrade level adds 5% of the base stat: level 4 on 1000 hp gives 1000 +
@@ -121,8 +113,7 @@ public class tank_born : MonoBehaviour {
 		}
 
 		// change top down
-		battlefield_bianjie bj_org;
-		bj_org = FindObjectOfType<battlefield_bianjie>();
+		battlefield_bianjie bj_org = FindObjectOfType<battlefield_bianjie>();
 		if (bj_org) bj_org.player = org.transform;
 
 	}
@@ -131,33 +122,29 @@ public class tank_born : MonoBehaviour {
 		// Maps 11 onto 10 and caps ids at 16.
 		if (id == 11) id = 10;
 		if (id > 16 ) id = 16;
-		GameObject org = null;
 		// get_next_pos needs a position other than the last one that is far enough from the
 		// player, or it never returns.
-		org = (GameObject)Instantiate(tank_all[id], (Vector3)pos_all[get_next_pos()], this.transform.rotation );
+		GameObject org = (GameObject)Instantiate(tank_all[id], (Vector3)pos_all[get_next_pos()], this.transform.rotation );
 		org.SetActive(true);
 		org.tag = "enemy";
 		// Bosses are only scaled up by 10%; their strength comes from pow_multi.
 		if (is_boss) org.transform.localScale = new Vector3(1.1f, 1.1f, 1.1f);
 		
 
-		data_con temp_data = null;
 		// get total data from data_con
-		temp_data = org.GetComponent<data_con>();
+		data_con temp_data = org.GetComponent<data_con>();
 		temp_data.pow_multi = pow_multi;
 
 	}	
 	
 	public virtual void born_team_mate () {
 		
-		GameObject org = null;
-		org = (GameObject)Instantiate(tank_all[player_data.cur_team_mate_id], (Vector3)pos_all[get_next_pos()], this.transform.rotation );
+		GameObject org = (GameObject)Instantiate(tank_all[player_data.cur_team_mate_id], (Vector3)pos_all[get_next_pos()], this.transform.rotation );
 		org.SetActive(true);
 		// Tagged "Player" so it counts as the player's side.
 		org.tag = "Player";
-		data_con temp_data = null;
 		// get total data from data_con
-		temp_data = org.GetComponent<data_con>();
+		data_con temp_data = org.GetComponent<data_con>();
 		if (player_data.hd != null) {
 			temp_data.core_max_hp += temp_data.core_max_hp * 0.05f * player_data.hd.upgrade_armor[player_data.cur_team_mate_id];
 			temp_data.front_armor_max_hp += temp_data.front_armor_max_hp * 0.05f * player_data.hd.upgrade_armor[player_data.cur_team_mate_id];

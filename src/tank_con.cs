@@ -62,14 +62,10 @@ public class tank_con : MonoBehaviour
 
     public void Start()
     {
-        int z;
-
-        Vector3 _temp1;
-        z = 0;
         // Centre of mass is dropped to the body origin height to keep the tank from rolling over.
-        _temp1 = GetComponent<Rigidbody>().centerOfMass;
-        _temp1.y = z;
-        GetComponent<Rigidbody>().centerOfMass = _temp1;
+        Vector3 center_of_mass = GetComponent<Rigidbody>().centerOfMass;
+        center_of_mass.y = 0;
+        GetComponent<Rigidbody>().centerOfMass = center_of_mass;
 
         // Starts aiming 100 units straight ahead so the turret does not swing on the first frame.
         aim_pos = transform.forward * 100 + transform.position;
@@ -167,11 +163,9 @@ public class tank_con : MonoBehaviour
     
 	public void rotate_tank()
 	{
-		float _rot_speed;
-		_rot_speed = 0;
         // Turn torque shrinks as the spin grows and turns negative once angular speed exceeds
         // rot_speed / 100, capping the turn rate.
-        _rot_speed = data_con.rot_speed / 100 - GetComponent<Rigidbody>().angularVelocity.magnitude;
+        float _rot_speed = data_con.rot_speed / 100 - GetComponent<Rigidbody>().angularVelocity.magnitude;
 
         GetComponent<Rigidbody>().AddRelativeTorque(Vector3.up * move_dir.x * _rot_speed * Time.deltaTime * rotforce, ForceMode.VelocityChange);
 		// Above 1 rad/s the spin is cut to 20% and angular drag rises toward 11 to damp it
@@ -200,7 +194,6 @@ public class tank_con : MonoBehaviour
         RaycastHit _hit;
         if (can_control == true && turret_dead == false)
         {
-            _aim_axis = new Vector3();
             cur_aim_length = 0;
 
             // rotate turret
@@ -286,29 +279,23 @@ if (gun)
                 enemy_tag = "Player";
             }
 
-            Vector3 _tar_pos;
-            _tar_pos = new Vector3();
             // The aim point is 50 units past the muzzle, shifted up to 2.1 sideways and
             // vertically, scaled by bias, (1 + current spread) and aim_value.
-            _tar_pos = gun.transform.position + gun.transform.forward * paoguan_length
+            Vector3 _tar_pos = gun.transform.position + gun.transform.forward * paoguan_length
                 + gun.transform.forward * 50
                     + ((gun.transform.right * Random.Range(-2.1f, 2.1f) + gun.transform.up * Random.Range(-2.1f, 2.1f)) * data_con.main_gun_acc_bias * (1 + cur_aim_acc) * aim_value);
 
             gun_dir = (_tar_pos - (gun.transform.position + gun.transform.forward * paoguan_length)).normalized;
-            float hit_dis;
-            hit_dis = 0;
-            hit_dis = 800;
+            float hit_dis = 800;
 
             var _hit = new RaycastHit();
             var _damage = new tank_damage_c();
             if (Physics.Raycast(gun.transform.position + gun.transform.forward * paoguan_length, gun_dir, out _hit, 800, ray_layer))
             {
                 hit_dis = _hit.distance;
-                GameObject _tank;
-                _tank = null;
                 // The firing tank stands in for "no tank hit"; hit_effect plays the ground effect
                 // when it sees it.
-                _tank = gameObject;
+                GameObject _tank = gameObject;
                 if (_hit.transform.tag == enemy_tag && ismine != false)
                 {
                     _tank = _hit.transform.gameObject;
@@ -362,14 +349,12 @@ if (gun)
             StartCoroutine(do_hit_report(_damage, hit_dis / 800 + 0.3f));
             effect_manager.do_tank_fire_effect(gun.transform.position + gun.transform.forward * gun_length, gun_dir);
 
-            GameObject tmp = null;
-            tmp = (GameObject)UnityEngine.Object.Instantiate(paodan, gun.position + gun.forward, gun.rotation);
-            tmp.transform.forward = gun_dir;
-            paodan_con _paodan_con = null;
-            _paodan_con = tmp.GetComponent<paodan_con>();
+            GameObject shell = (GameObject)Instantiate(paodan, gun.position + gun.forward, gun.rotation);
+            shell.transform.forward = gun_dir;
+            paodan_con _paodan_con = shell.GetComponent<paodan_con>();
             // The visual shell lives exactly as long as the delayed impact.
             _paodan_con.lifetime = hit_dis / 800;
-            tmp.SetActive(true);
+            shell.SetActive(true);
 
             GetComponent<Rigidbody>().AddForceAtPosition((gun.transform.position - aim_pos).normalized * 20, gun.position + gun.forward * 4, ForceMode.Acceleration);
             last_fire_time = Time.time;
