@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using UnityScript.Lang;
-using Boo.Lang;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

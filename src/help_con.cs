@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Newtonsoft .Json;
+using Newtonsoft.Json;
 
 [System.Serializable]
 public class help_con : MonoBehaviour

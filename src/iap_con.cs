@@ -1,5 +1,5 @@
 using UnityEngine;
-using Newtonsoft .Json;
+using Newtonsoft.Json;
 
 [System.Serializable]
 public class iap_con : MonoBehaviour

@@ -1,4 +1,3 @@
-using Boo.Lang;
 using Boo.Lang.Runtime;
 using System;
 using System.Collections;

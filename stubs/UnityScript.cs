@@ -4,12 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace Boo.Lang
-{
-	/// <summary>Named by the scripts' using lines; nothing in it is called.</summary>
-	internal static class Placeholder { }
-}
-
 namespace Boo.Lang.Runtime
 {
 	public static class RuntimeServices
